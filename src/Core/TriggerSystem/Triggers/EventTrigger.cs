@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+
+using Evdalor.DUCK.Singleton;
+
+using Assets.Scripts.Core.Events;
+using Assets.Scripts.Core.TriggerSystem.NonUseable;
+
+namespace Assets.Scripts.Core.TriggerSystem.Triggers
+{
+    public class EventTrigger : TriggerObject
+    {
+        protected const string TRIGGER_TYPE = "EventTrigger";
+
+        [HideInInspector]
+        public List<EventString> eventsToListenFor;
+
+        /// <summary>
+        /// Subscribes in Awake and unsubscribes in OnDestroy, so events fire even while the
+        /// component is disabled.
+        /// </summary>
+        public void Awake()
+        {
+            EventDispatcher dispatcher =  EventDispatcher.Instance;
+
+            foreach (EventString type in eventsToListenFor)
+            {
+                dispatcher.AddListener(type.type, OnEventTrigger);
+            }
+        }
+
+		public void OnDestroy()
+		{
+            EventDispatcher dispatcher = EventDispatcher.Instance;
+
+			foreach (EventString type in eventsToListenFor)
+			{
+				dispatcher.RemoveListener(type.type, OnEventTrigger);
+			}
+		}
+
+        protected virtual void OnEventTrigger(object parameters)
+        {
+            // The event payload becomes the trigger parameter.
+            OnTrigger(parameters);
+        }
+    }
+}
