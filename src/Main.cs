@@ -28,6 +28,10 @@ namespace Assets.Scripts
             TouchableSignaler.StartMonitoring();
 
             Upsight.init();
+
+#if DEBUG
+            new PlaymatHub.Objects.UI.DebugMenuButtonController();
+#endif
         }
     }
 }

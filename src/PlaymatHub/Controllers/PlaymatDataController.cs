@@ -26,8 +26,8 @@ namespace Assets.Scripts.PlaymatHub.Controllers
         {
             sceneName = scene_name;
             // Stored data takes precedence over the bundled TextAsset. If neither exists, nothing
-            // is loaded.
-            var jsonNode = GenericSingleton<DataStorageManager>.Instance.GetObject<JSONNode>(sceneName);
+            // is loaded. SaveToJSON stores a JSONClass, and the storage files values by their type.
+            JSONNode jsonNode = GenericSingleton<DataStorageManager>.Instance.GetObject<JSONClass>(sceneName);
 
             if (jsonNode == null && jsonFile != null)
             {

@@ -193,6 +193,14 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
         }
 
         /// <summary>
+        /// Invoked celebrateLength seconds after a Celebrate, lets HandleEyeMovement set the eye target again.
+        /// </summary>
+        private void StopOverridingEyeBlend()
+        {
+            this.overrideEyeTarget = false;
+        }
+
+        /// <summary>
         /// Handle the movement of the eyes.
         /// </summary>
         /// <param name="carSpeedPercentage">Speed percentage</param>

@@ -132,7 +132,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
         public override JSONNode ToJSON()
         {
             JSONNode result = JSON.Parse("{}");
-            result["type"] = this.TOUCHABLE_TYPE;
+            result["type"] = TOUCHABLE_TYPE;
             result["name"] = this.carName;
             JSONHelper.JSONNodeAddVector3(this.transform.position, "position", result);
             JSONHelper.JSONNodeAddVector3(this.transform.rotation.eulerAngles, "rotation", result);

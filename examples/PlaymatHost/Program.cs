@@ -1,0 +1,9 @@
+namespace PlaymatHost
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the Unity engine (UnityEngine.Color): plain RGBA value type, components 0..1.
+namespace UnityEngine
+{
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
+
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+
+		public static bool operator ==(Color x, Color y)
+		{
+			return Mathf.Approximately(x.r, y.r) && Mathf.Approximately(x.g, y.g) && Mathf.Approximately(x.b, y.b) && Mathf.Approximately(x.a, y.a);
+		}
+
+		public static bool operator !=(Color x, Color y) { return !(x == y); }
+
+		public override bool Equals(object other)
+		{
+			if (!(other is Color)) return false;
+			var c = (Color)other;
+			return r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
+		}
+
+		public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
+
+		public override string ToString()
+		{
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+		}
+	}
+}
