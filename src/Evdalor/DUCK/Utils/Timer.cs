@@ -194,17 +194,19 @@ namespace Evdalor.DUCK.Utils
 
 				if(ElapsedTime >= this.Duration)
 				{
-					// The callback runs before the loop or stop step, so it sees ElapsedTime at or
-					// past Duration and LoopsCompleted not yet incremented.
-					onEnd();
-
+					// A looping timer's callback runs before the loop step, so it sees ElapsedTime at
+					// or past Duration and LoopsCompleted not yet incremented. Any other timer is
+					// stopped before its callback, so the callback may start it again.
 					if(IsLooping)
 					{
+						onEnd();
 						LoopUpdate();
 					}
 					else
 					{
+						Action callback = onEnd;
 						Stop();
+						callback();
 					}
 				}
 
