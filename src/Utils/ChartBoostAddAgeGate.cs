@@ -23,7 +23,6 @@ namespace Assets.Scripts.Utils
 
         public void ParentGateSuccess()
         {
-            activeParentGate.Hide();
             Chartboost.didPassAgeGate(true);
         }
 

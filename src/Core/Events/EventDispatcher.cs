@@ -30,7 +30,7 @@ namespace Assets.Scripts.Core.Events
 
             if (events.TryGetValue(eventName, out eventActions))
             {
-                foreach (Action<object> eventAction in eventActions)
+                foreach (Action<object> eventAction in eventActions.ToArray())
                 {
                     eventAction(parameters);
                 }

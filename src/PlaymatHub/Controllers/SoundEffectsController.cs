@@ -81,6 +81,15 @@ namespace Assets.Scripts.PlaymatHub.Controllers
             }
 	    }
 
+	    // The signals outlive the scene, so a destroyed controller must stop answering them.
+	    private void OnDestroy()
+	    {
+		    SoundTriggerEventList.PlayVoiceOver.Remove(ProcessVoiceOverObject);
+		    SoundTriggerEventList.PlaySFX.Remove(ProcessSFXObject);
+		    AudioEventList.AudioFinished.Remove(HandleAudioFinished);
+		    HotSpotEvents.OnHotSpotIncorrect -= HandleHotSpotIncorrect;
+	    }
+
 	    private void HandleHotSpotIncorrect(string requiredName, string usedCarName)
 	    {
             var voiceOverObject = new VoiceOverObject();

@@ -12,15 +12,13 @@ namespace UnityEngine
 		internal Vector3 localScaleField = Vector3.one;
 		internal Transform parentField;
 		internal readonly List<Transform> children = new List<Transform>();
-		private Vector3 eulerHint;      // localEulerAngles as last set, read back unchanged
-		private bool hasEulerHint;
 
 		public Vector3 localPosition { get { return localPositionField; } set { localPositionField = value; } }
 
 		public Quaternion localRotation
 		{
 			get { return localRotationField; }
-			set { localRotationField = value; hasEulerHint = false; }
+			set { localRotationField = value; }
 		}
 
 		public Vector3 localScale { get { return localScaleField; } set { localScaleField = value; } }
@@ -43,10 +41,11 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
+		// Read back from the rotation (0..360), as the engine converts it; not the values last set.
 		public Vector3 localEulerAngles
 		{
-			get { return hasEulerHint ? eulerHint : localRotationField.eulerAngles; }
-			set { localRotationField = Quaternion.Euler(value); eulerHint = value; hasEulerHint = true; }
+			get { return localRotationField.eulerAngles; }
+			set { localRotationField = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale
@@ -113,8 +112,6 @@ namespace UnityEngine
 			localPositionField = from.localPositionField;
 			localRotationField = from.localRotationField;
 			localScaleField = from.localScaleField;
-			eulerHint = from.eulerHint;
-			hasEulerHint = from.hasEulerHint;
 		}
 	}
 
