@@ -89,6 +89,12 @@ namespace Playmat.Tests
             Engine.Step(Frame);
         }
 
+        /// <summary>A finger held still for that long, as a device reports it: a stationary touch each frame.</summary>
+        public static void Hold(int id, Vector2 at, float seconds)
+        {
+            for (float t = 0; t < seconds; t += Frame) Touches(Finger(id, at, TouchPhase.Stationary));
+        }
+
         public static Touch Finger(int id, Vector2 at, TouchPhase phase)
         {
             return Engine.MakeTouch(id, at, phase);
@@ -107,7 +113,7 @@ namespace Playmat.Tests
         [Fact]
         public void Job01_StartUp_MainInitWiresTouchesAudioAnalyticsAndTimers()
         {
-            StartScene();
+            World.Start(PlaymatHost.Scenes.SplashScene);
 
             // Analytics started once, touch signaler on, the three audio channels made and playing.
             Assert.Single(World.Saw("Upsight.init()"));
@@ -259,6 +265,37 @@ namespace Playmat.Tests
             Assert.True(end.isBlocked);
             Touches(Finger(0, ScreenOf(Vector3.zero), TouchPhase.Moved));
             Assert.Equal(8f, agent.destination.x, 2);
+            Assert.DoesNotContain(World.Reports, r => r.StartsWith("exception"));
+        }
+
+        [Fact]
+        public void Job04_DraggingACar_ReleaseInBoundsStopsOutOfBoundsCarriesOn()
+        {
+            World.Start(PlaymatHost.Scenes.PlaymatScene);
+            Engine.Run(0.5f);
+            var car = PlaymatHost.Scenes.Find("Scoop").GetComponent<PlaymatCar>();
+            var agent = car.GetComponent<NavMeshAgent>();
+
+            // Released inside the screen's margin after a short drag: the car stops where it is and rests until the AI
+            // resumes (resumeAIDelay 5 s).
+            Touches(Finger(0, ScreenOf(car.transform.position), TouchPhase.Began));
+            Vector2 target = ScreenOf(car.transform.position + new Vector3(0, 0, 6));
+            Touches(Finger(0, target, TouchPhase.Moved));
+            Hold(0, target, 0.2f);
+            Touches(Finger(0, target, TouchPhase.Ended));
+            Vector3 stopped = car.transform.position;
+            Engine.Run(3f);
+            Assert.False(agent.hasPath);
+            Assert.Equal(stopped.ToString(), car.transform.position.ToString());
+
+            // Released past the margin: the car drives on toward the finger's last floor point.
+            Touches(Finger(0, ScreenOf(car.transform.position), TouchPhase.Began));
+            var edge = new Vector2(10, ScreenOf(car.transform.position).y);
+            Touches(Finger(0, edge, TouchPhase.Moved));
+            Touches(Finger(0, edge, TouchPhase.Ended));
+            float released = car.transform.position.x;
+            Engine.Run(1f);
+            Assert.True(car.transform.position.x < released - 2f, "from " + released + " to " + car.transform.position.x);
             Assert.DoesNotContain(World.Reports, r => r.StartsWith("exception"));
         }
 

@@ -188,7 +188,9 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
             {
                 delay = this.RecoverAIDelay;
             }
-            // Restarting the timer pushes the resume later with each new drag.
+            // Restarting the timer pushes the resume later with each new drag. A reroute still
+            // pending from the drag would drive the car off before the delay.
+            this.rerouteTimer.Stop();
             this.aiRecoverTimer.Stop();
             this.aiRecoverTimer.Start(delay, this.InitPathFinding);
         }
