@@ -83,14 +83,14 @@ namespace Playmat.Tests
         }
 
         /// <summary>One frame with these touches.</summary>
-        public static void Touches(params Touch[] touches)
+        internal static void Touches(params Touch[] touches)
         {
             Engine.SetTouches(touches);
             Engine.Step(Frame);
         }
 
         /// <summary>A finger held still for that long, as a device reports it: a stationary touch each frame.</summary>
-        public static void Hold(int id, Vector2 at, float seconds)
+        internal static void Hold(int id, Vector2 at, float seconds)
         {
             for (float t = 0; t < seconds; t += Frame) Touches(Finger(id, at, TouchPhase.Stationary));
         }

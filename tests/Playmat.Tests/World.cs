@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Assets.Scripts;
+using Assets.Scripts.Core.Events;
 using Assets.Scripts.Core.TouchableObjects;
 using UnityEngine;
 using Xunit;
@@ -32,12 +33,15 @@ namespace Playmat.Tests
             AudioListener.volume = 1f;
             ChartboostSDK.Chartboost.Reset();
             Assembly game = typeof(Main).Assembly;
-            foreach (Type type in game.GetTypes().Where(t => !t.IsGenericTypeDefinition && IsSingleton(t)))
+            // The EventDispatcher is kept, emptied: PlaymatCarController holds it in a static readonly field.
+            foreach (Type type in game.GetTypes().Where(t => !t.IsGenericTypeDefinition && IsSingleton(t) && t != typeof(EventDispatcher)))
             {
                 Type singleton = type.BaseType;
                 singleton.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             }
             typeof(TouchableSignaler).GetProperty("IsWorking").SetValue(null, false);
+            EventDispatcher.Instance.RemoveAllEvents();
+            EventDispatcher.Instance.SendEvent("-"); // applies the removals still pending
         }
 
         /// <summary>Resets the world, registers the start's scenes and starts the game in the named one.</summary>
