@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Evdalor.DUCK.Singleton;
 using Assets.Scripts;
 using Assets.Scripts.Core.Cameras;
 using Assets.Scripts.Core.Events;
@@ -82,6 +84,7 @@ namespace Playmat.Tests
         internal static void StartMat()
         {
             World.Reset();
+            UnityEngine.Random.InitState(11);
             Engine.RegisterScene("Playmat", BuildMat);
             Engine.Start("Playmat", typeof(Main).Assembly);
             events.Clear();
@@ -190,6 +193,270 @@ namespace Playmat.Tests
             Vector3 awake = scoop.transform.position;
             Engine.Run(9f, Frame);
             Assert.True(Vector3.Distance(awake, scoop.transform.position) > 1f);
+        }
+    
+        [Fact]
+        public void Job07_CarAI_DrivesFoundPathsBetweenLinkedWaypointsAndReroutesRoundBlockedOnes()
+        {
+            StartMat();
+            Waypoint[] waypoints = Object.FindObjectsOfType<Waypoint>();
+            waypoints.First(w => w.name == "WP0_0").AddBlockage(99);
+            waypoints.First(w => w.name == "WP-2_1").AddBlockage(99);
+            var steps = new Dictionary<PlaymatCar, List<Waypoint>>();
+            var before = new Dictionary<PlaymatCar, Vector3>();
+            foreach (PlaymatCar car in Object.FindObjectsOfType<PlaymatCar>())
+            {
+                steps[car] = new List<Waypoint>();
+                before[car] = car.GetComponent<NavMeshAgent>().destination;
+            }
+
+            for (int frame = 0; frame < 1200; frame++)
+            {
+                Engine.Step(Frame);
+                foreach (var car in steps)
+                {
+                    Vector3 destination = car.Key.GetComponent<NavMeshAgent>().destination;
+                    if (car.Value.Count == 0 && destination == before[car.Key]) continue;
+                    Waypoint at = waypoints.FirstOrDefault(w => (w.transform.position - destination).sqrMagnitude < 0.01f);
+                    Assert.NotNull(at);
+                    if (car.Value.Count == 0 || car.Value[car.Value.Count - 1] != at)
+                    {
+                        // Each new destination is free, and one link on from the last: the car keeps to the roads.
+                        Assert.False(at.isBlocked, car.Key.carName + " heads for blocked " + at.name);
+                        if (car.Value.Count > 0)
+                            Assert.True(car.Value[car.Value.Count - 1].links.Contains(at),
+                                car.Key.carName + " jumps from " + car.Value[car.Value.Count - 1].name + " to " + at.name + " at frame " + frame);
+                        car.Value.Add(at);
+                    }
+                    // Once on its way from where the blocks found it, it never passes a blocked waypoint.
+                    if (car.Value.Count < 2) continue;
+                    foreach (Waypoint blocked in waypoints.Where(w => w.isBlocked))
+                        Assert.True(Vector3.Distance(blocked.transform.position, car.Key.transform.position) > 1f,
+                            car.Key.carName + " drives through blocked " + blocked.name + " at frame " + frame);
+                }
+            }
+            Assert.All(steps.Values, visited => Assert.True(visited.Count >= 6));
+        }
+
+        [Fact]
+        public void Job07_CarAI_UnstucksAndFollowsScriptedPathUntilABlockedWaypoint()
+        {
+            StartMat();
+            Waypoint[] waypoints = Object.FindObjectsOfType<Waypoint>();
+            Waypoint Wp(string name) => waypoints.First(w => w.name == name);
+            PlaymatCar muck = Car("Muck");
+            NavMeshAgent agent = muck.GetComponent<NavMeshAgent>();
+
+            // Held still (a jam): after unstuckDelay (3 s) the AI gives up the route and finds another.
+            for (int frame = 0; frame < 300 && muck.Speed < 1f; frame++) Engine.Step(Frame);
+            // (The new route may start the same way, so the AI's route itself is read.)
+            agent.speed = 0f;
+            object route = Engine.GetField<WaypointPathTracker>(muck.carAI, "pathTracker");
+            Engine.Run(2.5f, Frame);
+            Assert.Same(route, Engine.GetField<WaypointPathTracker>(muck.carAI, "pathTracker"));
+            Engine.Run(1f, Frame);
+            Assert.NotSame(route, Engine.GetField<WaypointPathTracker>(muck.carAI, "pathTracker"));
+            agent.speed = 4f;
+
+            // Sent along a path (SetCarPath): its own blockage lifted, touches ignored, at the path's speed,
+            // up to the waypoint before Lofty's blocked one; then its own AI and blockage come back.
+            Assert.True(Wp("WP0_1").isBlocked);
+            var path = new GameObject("Path").AddComponent<Assets.Scripts.PlaymatHub.Objects.InteractiveObjects.SetCarPath>();
+            Engine.SetField(path, "waypoints", new List<Waypoint> { Wp("WP2_-1"), Wp("WP2_1"), Wp("WP1_1"), Wp("WP0_1"), Wp("WP-1_1") });
+            Engine.SetField(path, "speedLimit", 6f);
+            int blockedBefore = waypoints.Count(w => w.isBlocked);
+            path.OnTrigger(muck.gameObject);
+            Assert.True(muck.carAI.isFollowingPath);
+            Assert.Equal(blockedBefore - 1, waypoints.Count(w => w.isBlocked));
+            Assert.Equal(6f, agent.speed);
+            Drag(muck.gameObject, new Vector3(-20, 0, -10), 0.3f);
+            Assert.DoesNotContain("PlaymatCarSelected:Muck", events);
+            Assert.Equal(Wp("WP2_-1").transform.position, agent.destination);
+
+            for (int frame = 0; frame < 400 && muck.carAI.isFollowingPath; frame++) Engine.Step(Frame);
+            Assert.False(muck.carAI.isFollowingPath);
+            Assert.True(Vector3.Distance(muck.transform.position, Wp("WP1_1").transform.position) < 2.5f);
+            Assert.Equal(4f, agent.speed);
+            Assert.Equal(blockedBefore, waypoints.Count(w => w.isBlocked));
+            Vector3 after = muck.transform.position;
+            Engine.Run(4f, Frame);
+            Assert.True(Vector3.Distance(after, muck.transform.position) > 1f);
+        }
+
+        /// <summary>Starts the game in the start's own playmat scene (examples/PlaymatHost) and lets it settle.</summary>
+        internal static void StartHostMat()
+        {
+            World.Start(PlaymatHost.Scenes.PlaymatScene);
+            events.Clear();
+            foreach (string name in new[] { "ZoneSolved", "BuildingComplete", "AllBuildingsComplete", "ObstacleRemoved", "MissionCompleted", "CarWashed" })
+            {
+                string eventName = name;
+                EventDispatcher.Instance.AddListener(eventName, p => events.Add(eventName + ":" + p));
+            }
+            Engine.Run(1.5f, Frame);
+        }
+
+        internal static GameObject Find(string name)
+        {
+            return PlaymatHost.Scenes.Find(name);
+        }
+
+        [Fact]
+        public void Job08_BuildingSite_RightCarAndBuildButtonBuildsEachStageWrongCarIsToldAllSitesComplete()
+        {
+            StartHostMat();
+            var site = Object.FindObjectOfType<BuildingZoneController>();
+            var stages = site.GetComponentsInChildren<Assets.Scripts.PlaymatHub.Objects.Zones.BuildingZone>(true);
+            Assert.Single(stages, z => z.gameObject.activeSelf);
+            Vector3 spot = site.transform.position;
+
+            // The wrong car dragged onto the site hears which car is needed.
+            Drag(Car("Scoop").gameObject, spot, 5f);
+            Assert.NotEmpty(World.Saw("_muck_wrong_hotspot_bob_1 on VoiceOver"));
+            Assert.DoesNotContain(stages, z => z.IsSolved);
+            Drag(Car("Scoop").gameObject, spot + new Vector3(-12, 0, 6), 4f);
+
+            for (int stage = 1; stage <= 3; stage++)
+            {
+                var zone = stages.Single(z => z.gameObject.activeSelf);
+                GameObject build = zone.GetComponentInChildren<BobActionButton>(true).gameObject;
+                Assert.False(build.activeSelf);
+                Drag(Car("Muck").gameObject, spot, 5f);
+                Assert.True(build.activeSelf);
+                build.GetComponent<Button>().onClick.Invoke();
+                Engine.Step(Frame);
+                Assert.True(zone.IsSolved);
+                Assert.Equal(stage, events.Count(e => e == "ZoneSolved:"));
+                Assert.Equal(stage, World.Saw("animator: Show on CanWeBuildItPopup").Count);
+                Assert.True(Object.FindObjectOfType<MainCameraController>().IsCameraMoveEnabled == false);
+
+                // The tarp rises 3.5 s on, the stage shows under it, and the cars celebrate.
+                Engine.Run(5f, Frame);
+                Assert.True(Find("HouseStage" + stage).activeSelf);
+                Assert.False(Find(stage == 1 ? "Foundations" : "HouseStage" + (stage - 1)).activeSelf);
+                Assert.NotEmpty(World.Saw("animator: play Celebrate on Model"));
+                Drag(Car("Muck").gameObject, spot + new Vector3(-12, 0, -10), 3f);
+                Engine.Run(3f, Frame);
+            }
+
+            Assert.Contains("BuildingComplete:", events);
+            Assert.Contains("AllBuildingsComplete:", events);
+            Assert.NotEmpty(World.Saw("all_sites_complete_bob_1 on VoiceOver"));
+            Assert.NotEmpty(World.Saw("Chartboost.showInterstitial(BTBBC_ALL_BUILDINGS_COMPLETE)"));
+            Assert.DoesNotContain(stages, z => z.gameObject.activeSelf);
+
+            // Minutes later, once the site is out of view, it starts again from the foundations.
+            Engine.Run(400f, 0.5f);
+            Assert.True(Find("HouseStage3").activeSelf);
+            Object.FindObjectOfType<MainCameraController>().enabled = false;
+            Camera.main.transform.position = new Vector3(200, 30, 200);
+            Engine.Run(3f, 0.5f);
+            Assert.True(Find("Foundations").activeSelf);
+            Assert.False(Find("HouseStage3").activeSelf);
+            Assert.Single(stages, z => z.gameObject.activeSelf && !z.IsSolved);
+        }
+
+        [Fact]
+        public void Job09_Obstacles_SpawnOffScreenBlockTheRoadRightCarAndButtonRemoveItWithRoadWorksAndRewards()
+        {
+            StartHostMat();
+            var controller = Object.FindObjectOfType<ObstacleZoneController>();
+            Waypoint end = Find("W10").GetComponent<Waypoint>();
+            Assert.False(controller.HasObstacleActivated);
+            Engine.Run(10f, Frame);
+            Assert.True(controller.HasObstacleActivated);
+            Assert.True(Find("ObstacleZone1").activeSelf);
+            Assert.True(end.isBlocked);
+
+            // Scoop brought to the obstacle (the view panned to it): the removal button shows; pressing it
+            // starts the road works.
+            var cameraController = Object.FindObjectOfType<MainCameraController>();
+            cameraController.enabled = false;
+            Camera.main.transform.position = new Vector3(20, 30, 0);
+            PlaymatCar scoop = Car("Scoop");
+            Vector3 spot = controller.transform.position;
+            GameObject removal = Find("RemovalButton");
+            Drag(scoop.gameObject, spot, 16f);
+            Assert.True(removal.activeSelf);
+            removal.GetComponent<Button>().onClick.Invoke();
+            Engine.Step(Frame);
+            Assert.False(controller.HasObstacleActivated);
+            Assert.NotEmpty(World.Saw("audio: sfx_removal on SFX"));
+            Assert.True(Find("Smoke").activeSelf);
+
+            // The obstacle goes at 2 s, the car is sent along the obstacle's path, the rewards come at 4 s.
+            Engine.Run(2.5f, Frame);
+            Assert.False(Find("ObstacleZone1").activeSelf);
+            Assert.True(scoop.carAI.isFollowingPath);
+            Assert.False(end.isBlocked);
+            Assert.Equal(3f, scoop.GetComponent<NavMeshAgent>().speed);
+            Engine.Run(2f, Frame);
+            Assert.Contains("ObstacleRemoved:", events);
+            Assert.NotEmpty(World.Saw("obstruction_removed_bob_1 on VoiceOver"));
+            Assert.NotEmpty(World.Saw("animator: Show on BobSuccessPopup"));
+            Assert.NotEmpty(World.Saw("animator: play Celebrate on Model"));
+
+            // A cleared slot lets the spawner place an obstacle again once it is off screen.
+            Camera.main.transform.position = new Vector3(0, 30, 0);
+            Engine.Run(15f, Frame);
+            Assert.True(controller.HasObstacleActivated);
+        }
+
+        [Fact]
+        public void Job10_CarWash_SelectedCarGetsDirtyWashingItCompletesTheMission()
+        {
+            StartHostMat();
+            PlaymatCar muck = Car("Muck");
+            var washing = muck.GetComponent<PlayMatCarWashingController>();
+            Engine.SetField(washing, "chanceOfBeingDirty", 1);
+            GameObject dirt = Engine.GetField<GameObject>(washing, "carwashIndicatorObj");
+            Vector3 wash = Find("CarWash").transform.position;
+
+            // Clean, it drives through the wash for nothing.
+            Drag(muck.gameObject, muck.transform.position, 0.1f);
+            Assert.True(dirt.activeSelf);
+            Assert.NotEmpty(World.Saw("all_dirty_vechicle_bob_1 on VoiceOver"));
+            Assert.DoesNotContain("MissionCompleted:", events);
+
+            Drag(muck.gameObject, wash, 8f);
+            Assert.Contains("CarWashed:Muck", events);
+            Assert.Single(events, e => e == "MissionCompleted:");
+            Assert.False(dirt.activeSelf);
+            Assert.NotEmpty(World.Saw("animator: Show on BobSuccessPopup"));
+        }
+
+        [Fact]
+        public void Job15_PlaymatState_CarsSavedOnLeavingAndRestoredOnReturn()
+        {
+            StartHostMat();
+            Assert.Equal(new[] { "Lofty", "Muck", "Scoop" }, Object.FindObjectsOfType<PlaymatCar>().Select(c => c.gameObject.name).OrderBy(n => n));
+            PlaymatCar lofty = Car("Lofty");
+            Drag(lofty.gameObject, new Vector3(-6, 0, 12), 3f);
+            lofty.carAI.StopAI();
+
+            Find("HomeButton").GetComponent<Button>().onClick.Invoke();
+            Vector3 left = lofty.transform.position;
+            Engine.Run(4f, Frame);
+
+            Assert.NotEmpty(World.Saw("scene: MainMenu"));
+            var storage = Evdalor.DUCK.Singleton.GenericSingleton<Scripts.Core.Helpers.DataStorageManager>.Instance;
+            Assert.Equal("Playmat", storage.GetObject<string>("LastScene"));
+            Assert.Empty(Object.FindObjectsOfType<PlaymatCar>());
+
+            Engine.Run(3f, Frame);
+            Find("PlayButton").GetComponent<Button>().onClick.Invoke();
+            for (int frame = 0; frame < 200 && World.Saw("scene: Playmat").Count < 2; frame++) Engine.Step(Frame);
+            Assert.Equal(2, World.Saw("scene: Playmat").Count);
+            Assert.Equal(3, Object.FindObjectsOfType<PlaymatCar>().Length);
+            Assert.Equal(left, Car("Lofty").transform.position, new Near(1.5f));
+        }
+
+        private class Near : IEqualityComparer<Vector3>
+        {
+            private readonly float range;
+            public Near(float range = 0.5f) { this.range = range; }
+            public bool Equals(Vector3 a, Vector3 b) { return Vector3.Distance(a, b) < range; }
+            public int GetHashCode(Vector3 v) { return 0; }
         }
     }
 }

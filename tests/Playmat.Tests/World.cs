@@ -31,6 +31,7 @@ namespace Playmat.Tests
             Engine.Reset();
             Reports.Clear();
             AudioListener.volume = 1f;
+            UnityEngine.Random.InitState(5); // the same random draws each run
             ChartboostSDK.Chartboost.Reset();
             Assembly game = typeof(Main).Assembly;
             // The EventDispatcher is kept, emptied: PlaymatCarController holds it in a static readonly field.
