@@ -305,6 +305,8 @@ namespace Playmat.Tests
         public void Job08_BuildingSite_RightCarAndBuildButtonBuildsEachStageWrongCarIsToldAllSitesComplete()
         {
             StartHostMat();
+            Car("Muck").carAI.enabled = false; // Muck only goes where it is dragged, whatever the random routes
+            Car("Muck").GetComponent<NavMeshAgent>().ResetPath();
             var site = Object.FindObjectOfType<BuildingZoneController>();
             var stages = site.GetComponentsInChildren<Assets.Scripts.PlaymatHub.Objects.Zones.BuildingZone>(true);
             Assert.Single(stages, z => z.gameObject.activeSelf);

@@ -657,6 +657,8 @@ namespace Playmat.Tests
                 var waves = Stage.Go("Waves");
                 wave1 = Stage.Add<WaveUpdateComponent>(Stage.Go("Wave1", waves));
                 wave2 = Stage.Add<WaveUpdateComponent>(Stage.Go("Wave2", waves));
+                foreach (var w in new[] { wave1, wave2 }) // wave materials start unseen: a wave not yet shown keeps alpha 0
+                    w.GetComponent<Renderer>().sharedMaterial = new Material { name = "Wave", color = new Color(1, 1, 1, 0) };
                 Stage.Add<WavePairAnimatorScript>(waves, "moveAmount", 0.5f, "speed", 2f, "wave1", wave1, "wave2", wave2, "maxAlpha", 0.8f);
                 var digger = Stage.Go("Digger");
                 agent = Stage.Add<NavMeshAgent>(digger, "speed", 1f);
