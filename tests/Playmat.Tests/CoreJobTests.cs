@@ -76,12 +76,6 @@ namespace Playmat.Tests
             return touchable;
         }
 
-        public static Vector2 ScreenOf(Vector3 world)
-        {
-            Vector3 v = Camera.main.WorldToViewportPoint(world);
-            return new Vector2(v.x * Screen.width, v.y * Screen.height);
-        }
-
         /// <summary>One frame with these touches.</summary>
         internal static void Touches(params Touch[] touches)
         {
@@ -201,8 +195,8 @@ namespace Playmat.Tests
                 watcher = new GameObject("Watcher").AddComponent<Watcher>();
             });
             List<string> heard = Listen("ObjectTouched", "ObjectReleased");
-            Vector2 onCar = ScreenOf(car.transform.position);
-            Vector2 offCar = ScreenOf(new Vector3(6, 0, 3));
+            Vector2 onCar = World.ScreenOf(car.transform.position);
+            Vector2 offCar = World.ScreenOf(new Vector3(6, 0, 3));
 
             Touches(Finger(0, offCar, TouchPhase.Began));
             Touches(Finger(0, offCar, TouchPhase.Ended));
@@ -245,11 +239,11 @@ namespace Playmat.Tests
             Assert.False(marker.activeSelf);
 
             // Grab: marker shown, touch priority; the finger's floor point becomes the destination.
-            Touches(Finger(0, ScreenOf(car.transform.position), TouchPhase.Began));
+            Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Began));
             Assert.True(car.IsDragging);
             Assert.True(marker.activeSelf);
             Assert.Equal(10, agent.avoidancePriority);
-            Touches(Finger(0, ScreenOf(end.transform.position), TouchPhase.Moved));
+            Touches(Finger(0, World.ScreenOf(end.transform.position), TouchPhase.Moved));
             Assert.Equal(8f, agent.destination.x, 2);
             Engine.Run(3f);
             Assert.Equal(8f, car.transform.position.x, 2);
@@ -258,12 +252,12 @@ namespace Playmat.Tests
 
             // Release in bounds: marker hidden, priority back, waypoint under the car stays blocked; other fingers
             // no longer steer it.
-            Touches(Finger(0, ScreenOf(end.transform.position), TouchPhase.Ended));
+            Touches(Finger(0, World.ScreenOf(end.transform.position), TouchPhase.Ended));
             Assert.False(car.IsDragging);
             Assert.False(marker.activeSelf);
             Assert.Equal(50, agent.avoidancePriority);
             Assert.True(end.isBlocked);
-            Touches(Finger(0, ScreenOf(Vector3.zero), TouchPhase.Moved));
+            Touches(Finger(0, World.ScreenOf(Vector3.zero), TouchPhase.Moved));
             Assert.Equal(8f, agent.destination.x, 2);
             Assert.DoesNotContain(World.Reports, r => r.StartsWith("exception"));
         }
@@ -278,8 +272,8 @@ namespace Playmat.Tests
 
             // Released inside the screen's margin after a short drag: the car stops where it is and rests until the AI
             // resumes (resumeAIDelay 5 s).
-            Touches(Finger(0, ScreenOf(car.transform.position), TouchPhase.Began));
-            Vector2 target = ScreenOf(car.transform.position + new Vector3(0, 0, 6));
+            Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Began));
+            Vector2 target = World.ScreenOf(car.transform.position + new Vector3(0, 0, 6));
             Touches(Finger(0, target, TouchPhase.Moved));
             Hold(0, target, 0.2f);
             Touches(Finger(0, target, TouchPhase.Ended));
@@ -289,8 +283,8 @@ namespace Playmat.Tests
             Assert.Equal(stopped.ToString(), car.transform.position.ToString());
 
             // Released past the margin: the car drives on toward the finger's last floor point.
-            Touches(Finger(0, ScreenOf(car.transform.position), TouchPhase.Began));
-            var edge = new Vector2(10, ScreenOf(car.transform.position).y);
+            Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Began));
+            var edge = new Vector2(10, World.ScreenOf(car.transform.position).y);
             Touches(Finger(0, edge, TouchPhase.Moved));
             Touches(Finger(0, edge, TouchPhase.Ended));
             float released = car.transform.position.x;
@@ -351,10 +345,10 @@ namespace Playmat.Tests
             Transform cam = controller.transform;
 
             // Finger 1 (not a camera finger) drags the car from the left edge to the right: the camera follows.
-            Touches(Finger(1, ScreenOf(car.transform.position), TouchPhase.Began));
-            Touches(Finger(1, ScreenOf(new Vector3(8, 0, 0)), TouchPhase.Moved));
+            Touches(Finger(1, World.ScreenOf(car.transform.position), TouchPhase.Began));
+            Touches(Finger(1, World.ScreenOf(new Vector3(8, 0, 0)), TouchPhase.Moved));
             Engine.Run(2f);
-            Touches(Finger(1, ScreenOf(car.transform.position), TouchPhase.Ended));
+            Touches(Finger(1, World.ScreenOf(car.transform.position), TouchPhase.Ended));
             float followed = cam.position.x;
             Assert.True(followed > 0.5f, "followed to " + followed);
             Engine.Run(2f);

@@ -188,7 +188,7 @@ namespace Playmat.Tests
                 Engine.SetField(off.GetComponent<TouchTrigger>(), "triggerEnabled", false);
             });
             List<string> heard = Listen("ObjectTouched", "ObjectReleased");
-            Vector2 atLimited = ScreenOf(limited.transform.position), atOnce = ScreenOf(once.transform.position);
+            Vector2 atLimited = World.ScreenOf(limited.transform.position), atOnce = World.ScreenOf(once.transform.position);
 
             // Finger 1 is at the limit of 1; finger 0 grabs; the same finger id on a second object grabs that too.
             Touches(Finger(1, atLimited, TouchPhase.Began));
@@ -204,7 +204,7 @@ namespace Playmat.Tests
             Touches(Finger(0, atOnce, TouchPhase.Ended));
             Touches(Finger(1, atOnce, TouchPhase.Ended));
             Touches(Finger(0, atOnce, TouchPhase.Began));
-            Touches(Finger(0, ScreenOf(off.transform.position), TouchPhase.Began));
+            Touches(Finger(0, World.ScreenOf(off.transform.position), TouchPhase.Began));
             Assert.Equal(new[] { "ObjectTouched Limited", "ObjectReleased Limited", "ObjectTouched Once", "ObjectReleased Once" }, heard);
         }
 
@@ -224,8 +224,8 @@ namespace Playmat.Tests
             });
 
             EventDispatcher.Instance.SendEvent("ObjectTouched", new GameObject("Plain"));
-            Touches(Finger(0, ScreenOf(car.transform.position), TouchPhase.Began));
-            Touches(Finger(0, ScreenOf(car.transform.position), TouchPhase.Ended));
+            Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Began));
+            Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Ended));
             Assert.Equal(new[] { "NavMesh Car True", "NavMesh Car False" }, all.seen);
             Assert.Equal(all.seen, navMesh.seen);
             Assert.Empty(other.seen);
@@ -233,7 +233,7 @@ namespace Playmat.Tests
             // A destroyed observer hears nothing more.
             UnityEngine.Object.Destroy(all.gameObject);
             Engine.Step(Frame);
-            Touches(Finger(0, ScreenOf(car.transform.position), TouchPhase.Began));
+            Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Began));
             Assert.Equal(3, navMesh.seen.Count);
             Assert.Equal(2, all.seen.Count);
         }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using Evdalor.DUCK.Singleton;
 using Assets.Scripts;
 using Assets.Scripts.Core.Cameras;
 using Assets.Scripts.Core.Events;
@@ -102,25 +100,19 @@ namespace Playmat.Tests
             return Object.FindObjectsOfType<PlaymatCar>().First(c => c.carName == name);
         }
 
-        internal static Vector2 Screen(Vector3 world)
-        {
-            Vector3 v = Camera.main.WorldToViewportPoint(world);
-            return new Vector2(v.x * UnityEngine.Screen.width, v.y * UnityEngine.Screen.height);
-        }
-
         /// <summary>Finger 0 down on the object, dragged to the floor point over seconds, then lifted there.</summary>
         internal static void Drag(GameObject target, Vector3 to, float seconds, bool lift = true)
         {
-            Engine.SetTouches(Engine.MakeTouch(0, Screen(target.transform.position), TouchPhase.Began));
+            Engine.SetTouches(Engine.MakeTouch(0, World.ScreenOf(target.transform.position), TouchPhase.Began));
             Engine.Step(Frame);
             for (float t = 0; t < seconds; t += Frame)
             {
-                Engine.SetTouches(Engine.MakeTouch(0, Screen(to), TouchPhase.Moved));
+                Engine.SetTouches(Engine.MakeTouch(0, World.ScreenOf(to), TouchPhase.Moved));
                 Engine.Step(Frame);
             }
             if (lift)
             {
-                Engine.SetTouches(Engine.MakeTouch(0, Screen(to), TouchPhase.Ended));
+                Engine.SetTouches(Engine.MakeTouch(0, World.ScreenOf(to), TouchPhase.Ended));
                 Engine.Step(Frame);
             }
         }
@@ -143,7 +135,7 @@ namespace Playmat.Tests
             Engine.Run(0.3f, Frame);
             Assert.NotEmpty(World.Saw("animator: Show = true on HornButton"));
 
-            Engine.SetTouches(Engine.MakeTouch(0, Screen(scoop.transform.position), TouchPhase.Ended));
+            Engine.SetTouches(Engine.MakeTouch(0, World.ScreenOf(scoop.transform.position), TouchPhase.Ended));
             Engine.Step(Frame);
             Assert.Equal(0, PlaymatCarController.CarsControlled);
             Assert.Equal("", PlaymatCarController.GetControlledCarNames());
@@ -296,11 +288,6 @@ namespace Playmat.Tests
             Engine.Run(1.5f, Frame);
         }
 
-        internal static GameObject Find(string name)
-        {
-            return PlaymatHost.Scenes.Find(name);
-        }
-
         [Fact]
         public void Job08_BuildingSite_RightCarAndBuildButtonBuildsEachStageWrongCarIsToldAllSitesComplete()
         {
@@ -334,8 +321,8 @@ namespace Playmat.Tests
 
                 // The tarp rises 3.5 s on, the stage shows under it, and the cars celebrate.
                 Engine.Run(5f, Frame);
-                Assert.True(Find("HouseStage" + stage).activeSelf);
-                Assert.False(Find(stage == 1 ? "Foundations" : "HouseStage" + (stage - 1)).activeSelf);
+                Assert.True(PlaymatHost.Scenes.Find("HouseStage" + stage).activeSelf);
+                Assert.False(PlaymatHost.Scenes.Find(stage == 1 ? "Foundations" : "HouseStage" + (stage - 1)).activeSelf);
                 Assert.NotEmpty(World.Saw("animator: play Celebrate on Model"));
                 Drag(Car("Muck").gameObject, spot + new Vector3(-12, 0, -10), 3f);
                 Engine.Run(3f, Frame);
@@ -349,12 +336,12 @@ namespace Playmat.Tests
 
             // Minutes later, once the site is out of view, it starts again from the foundations.
             Engine.Run(400f, 0.5f);
-            Assert.True(Find("HouseStage3").activeSelf);
+            Assert.True(PlaymatHost.Scenes.Find("HouseStage3").activeSelf);
             Object.FindObjectOfType<MainCameraController>().enabled = false;
             Camera.main.transform.position = new Vector3(200, 30, 200);
             Engine.Run(3f, 0.5f);
-            Assert.True(Find("Foundations").activeSelf);
-            Assert.False(Find("HouseStage3").activeSelf);
+            Assert.True(PlaymatHost.Scenes.Find("Foundations").activeSelf);
+            Assert.False(PlaymatHost.Scenes.Find("HouseStage3").activeSelf);
             Assert.Single(stages, z => z.gameObject.activeSelf && !z.IsSolved);
         }
 
@@ -363,11 +350,11 @@ namespace Playmat.Tests
         {
             StartHostMat();
             var controller = Object.FindObjectOfType<ObstacleZoneController>();
-            Waypoint end = Find("W10").GetComponent<Waypoint>();
+            Waypoint end = PlaymatHost.Scenes.Find("W10").GetComponent<Waypoint>();
             Assert.False(controller.HasObstacleActivated);
             Engine.Run(10f, Frame);
             Assert.True(controller.HasObstacleActivated);
-            Assert.True(Find("ObstacleZone1").activeSelf);
+            Assert.True(PlaymatHost.Scenes.Find("ObstacleZone1").activeSelf);
             Assert.True(end.isBlocked);
 
             // Scoop brought to the obstacle (the view panned to it): the removal button shows; pressing it
@@ -377,18 +364,18 @@ namespace Playmat.Tests
             Camera.main.transform.position = new Vector3(20, 30, 0);
             PlaymatCar scoop = Car("Scoop");
             Vector3 spot = controller.transform.position;
-            GameObject removal = Find("RemovalButton");
+            GameObject removal = PlaymatHost.Scenes.Find("RemovalButton");
             Drag(scoop.gameObject, spot, 16f);
             Assert.True(removal.activeSelf);
             removal.GetComponent<Button>().onClick.Invoke();
             Engine.Step(Frame);
             Assert.False(controller.HasObstacleActivated);
             Assert.NotEmpty(World.Saw("audio: sfx_removal on SFX"));
-            Assert.True(Find("Smoke").activeSelf);
+            Assert.True(PlaymatHost.Scenes.Find("Smoke").activeSelf);
 
             // The obstacle goes at 2 s, the car is sent along the obstacle's path, the rewards come at 4 s.
             Engine.Run(2.5f, Frame);
-            Assert.False(Find("ObstacleZone1").activeSelf);
+            Assert.False(PlaymatHost.Scenes.Find("ObstacleZone1").activeSelf);
             Assert.True(scoop.carAI.isFollowingPath);
             Assert.False(end.isBlocked);
             Assert.Equal(3f, scoop.GetComponent<NavMeshAgent>().speed);
@@ -412,7 +399,7 @@ namespace Playmat.Tests
             var washing = muck.GetComponent<PlayMatCarWashingController>();
             Engine.SetField(washing, "chanceOfBeingDirty", 1);
             GameObject dirt = Engine.GetField<GameObject>(washing, "carwashIndicatorObj");
-            Vector3 wash = Find("CarWash").transform.position;
+            Vector3 wash = PlaymatHost.Scenes.Find("CarWash").transform.position;
 
             // Clean, it drives through the wash for nothing.
             Drag(muck.gameObject, muck.transform.position, 0.1f);
@@ -436,7 +423,7 @@ namespace Playmat.Tests
             Drag(lofty.gameObject, new Vector3(-6, 0, 12), 3f);
             lofty.carAI.StopAI();
 
-            Find("HomeButton").GetComponent<Button>().onClick.Invoke();
+            PlaymatHost.Scenes.Find("HomeButton").GetComponent<Button>().onClick.Invoke();
             Vector3 left = lofty.transform.position;
             Engine.Run(4f, Frame);
 
@@ -446,7 +433,7 @@ namespace Playmat.Tests
             Assert.Empty(Object.FindObjectsOfType<PlaymatCar>());
 
             Engine.Run(3f, Frame);
-            Find("PlayButton").GetComponent<Button>().onClick.Invoke();
+            PlaymatHost.Scenes.Find("PlayButton").GetComponent<Button>().onClick.Invoke();
             for (int frame = 0; frame < 200 && World.Saw("scene: Playmat").Count < 2; frame++) Engine.Step(Frame);
             Assert.Equal(2, World.Saw("scene: Playmat").Count);
             Assert.Equal(3, Object.FindObjectsOfType<PlaymatCar>().Length);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts;
 using Assets.Scripts.Core.Events;
 using Assets.Scripts.Core.Localisation;
@@ -129,8 +128,7 @@ namespace Playmat.Tests
         /// <summary>One frame with finger 0 at the screen point of the world point.</summary>
         public static void Touch(Vector3 world, TouchPhase phase)
         {
-            Vector3 v = Camera.main.WorldToViewportPoint(world);
-            Engine.SetTouches(Engine.MakeTouch(0, new Vector2(v.x * Screen.width, v.y * Screen.height), phase));
+            Engine.SetTouches(Engine.MakeTouch(0, World.ScreenOf(world), phase));
             Engine.Step(Dt);
         }
 

@@ -53,6 +53,13 @@ namespace Playmat.Tests
             Engine.Start(firstScene, typeof(Main).Assembly);
         }
 
+        /// <summary>The screen point (pixels) where the main camera sees the world point.</summary>
+        public static Vector2 ScreenOf(Vector3 world)
+        {
+            Vector3 v = Camera.main.WorldToViewportPoint(world);
+            return new Vector2(v.x * Screen.width, v.y * Screen.height);
+        }
+
         /// <summary>The reports that contain the text.</summary>
         public static List<string> Saw(string text)
         {
