@@ -259,6 +259,16 @@ namespace Playmat.Tests
             Stage.Touch(car.transform.position + Vector3.up, TouchPhase.Ended);
             Engine.Run(4.5f);
             Assert.False(animator.GetBool("Hide"));
+
+            // The same car touched again and held: the button stays, horn used or not, until it is let go.
+            Stage.Touch(car.transform.position + Vector3.up, TouchPhase.Began);
+            horn.HornPressed();
+            horn.HornReleased();
+            Engine.Run(6f);
+            Assert.False(animator.GetBool("Hide"));
+            Stage.Touch(car.transform.position + Vector3.up, TouchPhase.Ended);
+            Engine.Run(4.5f);
+            Assert.False(animator.GetBool("Hide"));
             Engine.Run(1f);
             Assert.True(animator.GetBool("Hide"));
         }

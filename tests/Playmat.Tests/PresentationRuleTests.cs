@@ -49,6 +49,13 @@ namespace Playmat.Tests
             Assert.Empty(World.Saw(Stage.Vo("twotonne_activation_bob_1")));
             Assert.Empty(World.Saw(Stage.Vo("scoop_activation_bob_1")));
             Assert.Equal(3, World.Saw("on VoiceOver").Count);
+
+            // A high-priority line on an idle channel holds it too: the next line waits for its end.
+            Say("activation", "twotonne", SoundEffectsController.SoundPriorities.High);
+            Say("activation", "scoop");
+            Assert.Empty(World.Saw(Stage.Vo("scoop_activation_bob_1")));
+            Engine.Run(length + 0.4f);
+            Assert.Single(World.Saw(Stage.Vo("scoop_activation_bob_1")));
         }
 
         [Fact]

@@ -219,6 +219,7 @@ namespace Assets.Scripts.PlaymatHub.Controllers
                     stopAudioSignal.Dispatch(channelName);
                 }
                 changeAudioSignal.Dispatch(new ChangeAudioParameters{channel = channelName, clip = clip});
+                SetChannelBusyState(channelName, true);
             } else if(AudioChannels.GetChannelRefByName(channelName).oneShotWait)
 			    {
 				    if(clip != null) 

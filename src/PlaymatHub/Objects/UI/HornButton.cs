@@ -80,12 +80,13 @@ namespace Assets.Scripts.PlaymatHub.Objects.UI {
                 hideTimer.Stop();
             }
 
+            isVehicleSelected = true;
+
             // Selecting the same car again keeps the current sprite and skips the swap.
             if (!newCar || newCar == currentCar) {
                 return;
             }
 
-            isVehicleSelected = true;
             currentCar = newCar;
             var newHornSprite = newCar.hornSprite;
 
