@@ -5,7 +5,8 @@
 //   move <finger> <x> <y>   it moves there
 //   up <finger> <x> <y>     it lifts there
 //   back                    the Android back key
-//   press <object>          a tap on a UI button: invokes that active object's Button.onClick
+//   press <object>          a tap on a UI button: invokes that active object's Button.onClick (the name is the rest
+//                           of the line, e.g. press Reload Scene)
 //   ad click | ad close     the user clicks or closes the ad on screen
 //   wait <seconds>          runs frames for that long (fingers still down are held still)
 //   # ...                   a comment
@@ -64,7 +65,7 @@ namespace PlaymatHost
 					Frame();
 					break;
 				case "press":
-					Press(words[1]);
+					Press(string.Join(" ", words.Skip(1)));
 					Frame();
 					break;
 				case "wait":

@@ -149,15 +149,16 @@ namespace PlaymatHost
 		}
 
 		// ---- Playmat ----
-		// The camera looks straight down from CameraHeight over the origin: screen x runs along world +x and screen y
-		// along world +z (1280x720, field of view 60: the view spans x -30.8..30.8 and z -17.3..17.3 on the floor).
+		// The camera looks straight down from CameraHeight over the origin, turned as the camera code expects: screen x
+		// runs along world -x and screen y along world -z (1280x720, field of view 60: the view spans x -30.8..30.8 and
+		// z -17.3..17.3 on the floor).
 
 		public const float CameraHeight = 30f;
 		public static readonly Vector3 SitePosition = new Vector3(6, 0, 3);
 
 		public static void Playmat()
 		{
-			GameObject camera = MakeCamera(new Vector3(0, CameraHeight, 0), Quaternion.Euler(90, 0, 0));
+			GameObject camera = MakeCamera(new Vector3(0, CameraHeight, 0), Quaternion.Euler(90, 180, 0));
 			Add<MainCameraController>(camera, "topLeftBound", new Vector3(-20, 0, -20), "bottomRightBound", new Vector3(20, 0, 20),
 				"centralArea", 0.6f, "tracingSpeedMultiplierMin", 0.2f, "tracingSpeedMultiplierMax", 5f, "momentumDrag", 4f);
 			Add<EventSystem>(Obj("EventSystem"));

@@ -32,8 +32,8 @@ namespace Playmat.Tests
         public const float Frame = 1f / 30f;
 
         /// <summary>
-        /// Starts the game in a small scene: a main camera 10 units above the floor looking down (screen x is world x,
-        /// screen y is world z; the screen centre is the world origin; the floor's top is y 0), an event system, a floor on the RaycastFloor
+        /// Starts the game in a small scene: a main camera 10 units above the floor looking down, turned as the camera code
+        /// expects (screen x is world -x, screen y is world -z; the screen centre is the world origin; the floor's top is y 0), an event system, a floor on the RaycastFloor
         /// layer, and whatever <paramref name="build"/> adds. Main.Init runs after the scene's Awake.
         /// </summary>
         public static Camera StartScene(Action build = null)
@@ -45,7 +45,7 @@ namespace Playmat.Tests
                 var cameraObject = new GameObject("Main Camera");
                 cameraObject.tag = "MainCamera";
                 cameraObject.transform.position = new Vector3(0, 10, 0);
-                cameraObject.transform.rotation = Quaternion.Euler(90, 0, 0);
+                cameraObject.transform.rotation = Quaternion.Euler(90, 180, 0);
                 camera = cameraObject.AddComponent<Camera>();
                 new GameObject("EventSystem").AddComponent<EventSystem>();
                 var floor = new GameObject("Floor");
@@ -284,7 +284,7 @@ namespace Playmat.Tests
 
             // Released past the margin: the car drives on toward the finger's last floor point.
             Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Began));
-            var edge = new Vector2(10, World.ScreenOf(car.transform.position).y);
+            var edge = new Vector2(1270, World.ScreenOf(car.transform.position).y);
             Touches(Finger(0, edge, TouchPhase.Moved));
             Touches(Finger(0, edge, TouchPhase.Ended));
             float released = car.transform.position.x;
@@ -313,10 +313,10 @@ namespace Playmat.Tests
             Transform cam = controller.transform;
             var centre = new Vector2(640, 360);
 
-            // Drag the floor 100 px left: the camera moves right under the finger, then coasts after release.
+            // Drag the floor 100 px right (toward world -x): the camera moves to +x under the finger, then coasts after release.
             Touches(Finger(0, centre, TouchPhase.Began));
-            Touches(Finger(0, new Vector2(540, 360), TouchPhase.Moved));
-            Touches(Finger(0, new Vector2(540, 360), TouchPhase.Ended));
+            Touches(Finger(0, new Vector2(740, 360), TouchPhase.Moved));
+            Touches(Finger(0, new Vector2(740, 360), TouchPhase.Ended));
             float released = cam.position.x;
             Assert.True(released > 1f, "dragged to " + released);
             Engine.Run(2f);
@@ -327,9 +327,9 @@ namespace Playmat.Tests
 
             // A long drag stops at the bound; height and depth stay.
             Touches(Finger(0, centre, TouchPhase.Began));
-            Touches(Finger(0, new Vector2(0, 360), TouchPhase.Moved));
+            Touches(Finger(0, new Vector2(1280, 360), TouchPhase.Moved));
             Engine.Run(1f);
-            Assert.Equal("(20.00, 10.00, 0.00)", cam.position.ToString());
+            Assert.True(Vector3.Distance(new Vector3(20, 10, 0), cam.position) < 0.01f, "stopped at " + cam.position);
         }
 
         [Fact]
@@ -340,17 +340,18 @@ namespace Playmat.Tests
             StartScene(() =>
             {
                 controller = AddCameraController(Camera.main);
-                car = MakeDraggable<TouchableNavMeshObject>("Car", new Vector3(-8, 0.5f, 0));
+                car = MakeDraggable<TouchableNavMeshObject>("Car", new Vector3(0, 0.5f, 0));
             });
             Transform cam = controller.transform;
 
-            // Finger 1 (not a camera finger) drags the car from the left edge to the right: the camera follows.
+            // Finger 1 (not a camera finger) drags the car from the middle to the screen's right edge (world -x):
+            // the camera follows it that way.
             Touches(Finger(1, World.ScreenOf(car.transform.position), TouchPhase.Began));
-            Touches(Finger(1, World.ScreenOf(new Vector3(8, 0, 0)), TouchPhase.Moved));
+            Touches(Finger(1, new Vector2(1200, 360), TouchPhase.Moved));
             Engine.Run(2f);
             Touches(Finger(1, World.ScreenOf(car.transform.position), TouchPhase.Ended));
             float followed = cam.position.x;
-            Assert.True(followed > 0.5f, "followed to " + followed);
+            Assert.True(followed < -0.5f, "followed to " + followed);
             Engine.Run(2f);
             Assert.Equal(followed, cam.position.x, 3);
 

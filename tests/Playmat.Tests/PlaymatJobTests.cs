@@ -29,7 +29,7 @@ namespace Playmat.Tests
             var cam = new GameObject("Main Camera");
             cam.tag = "MainCamera";
             cam.transform.position = new Vector3(0, 30, 0);
-            cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+            cam.transform.rotation = Quaternion.Euler(90, 180, 0);
             cam.AddComponent<Camera>();
             cam.AddComponent<MainCameraController>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
