@@ -282,14 +282,15 @@ namespace Playmat.Tests
             Assert.False(agent.hasPath);
             Assert.Equal(stopped.ToString(), car.transform.position.ToString());
 
-            // Released past the margin: the car drives on toward the finger's last floor point.
+            // Released past the margin: the car drives on toward the finger's last floor point (until the AI's reroute,
+            // pending since the touch, takes it back).
             Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Began));
             var edge = new Vector2(1270, World.ScreenOf(car.transform.position).y);
             Touches(Finger(0, edge, TouchPhase.Moved));
             Touches(Finger(0, edge, TouchPhase.Ended));
             float released = car.transform.position.x;
-            Engine.Run(1f);
-            Assert.True(car.transform.position.x < released - 2f, "from " + released + " to " + car.transform.position.x);
+            Engine.Run(0.3f);
+            Assert.True(car.transform.position.x < released - 0.8f, "from " + released + " to " + car.transform.position.x);
             Assert.DoesNotContain(World.Reports, r => r.StartsWith("exception"));
         }
 

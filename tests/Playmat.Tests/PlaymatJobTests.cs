@@ -188,46 +188,59 @@ namespace Playmat.Tests
         }
     
         [Fact]
-        public void Job07_CarAI_DrivesFoundPathsBetweenLinkedWaypointsAndReroutesRoundBlockedOnes()
+        public void Job07_CarAI_DrivesFoundPathsForMinutesRoundARestingCarThroughDragsAndReleases()
         {
-            StartMat();
+            StartHostMat();
             Waypoint[] waypoints = Object.FindObjectsOfType<Waypoint>();
-            waypoints.First(w => w.name == "WP0_0").AddBlockage(99);
-            waypoints.First(w => w.name == "WP-2_1").AddBlockage(99);
-            var steps = new Dictionary<PlaymatCar, List<Waypoint>>();
-            var before = new Dictionary<PlaymatCar, Vector3>();
-            foreach (PlaymatCar car in Object.FindObjectsOfType<PlaymatCar>())
-            {
-                steps[car] = new List<Waypoint>();
-                before[car] = car.GetComponent<NavMeshAgent>().destination;
-            }
+            Waypoint resting = waypoints.First(w => w.name == "W6");
+            PlaymatCar[] drivers = { Car("Muck"), Car("Scoop") };
+            // Lofty does not drive itself: it rests where it is left and blocks the waypoint beside it.
+            Assert.True(resting.isBlocked);
 
-            for (int frame = 0; frame < 1200; frame++)
+            // Three minutes, a drag and release each half minute: once let go at the screen's edge (the camera follows the
+            // car there), else on the mat.
+            for (int round = 0; round < 6; round++)
             {
-                Engine.Step(Frame);
-                foreach (var car in steps)
+                PlaymatCar dragged = drivers.First(car => World.ScreenOf(car.transform.position).x is > 30 and < 1250);
+                if (round == 2)
                 {
-                    Vector3 destination = car.Key.GetComponent<NavMeshAgent>().destination;
-                    if (car.Value.Count == 0 && destination == before[car.Key]) continue;
-                    Waypoint at = waypoints.FirstOrDefault(w => (w.transform.position - destination).sqrMagnitude < 0.01f);
-                    Assert.NotNull(at);
-                    if (car.Value.Count == 0 || car.Value[car.Value.Count - 1] != at)
+                    Engine.SetTouches(Engine.MakeTouch(0, World.ScreenOf(dragged.transform.position), TouchPhase.Began));
+                    Engine.Step(Frame);
+                    for (int frame = 0; frame < 240; frame++)
                     {
-                        // Each new destination is free, and one link on from the last: the car keeps to the roads.
-                        Assert.False(at.isBlocked, car.Key.carName + " heads for blocked " + at.name);
-                        if (car.Value.Count > 0)
-                            Assert.True(car.Value[car.Value.Count - 1].links.Contains(at),
-                                car.Key.carName + " jumps from " + car.Value[car.Value.Count - 1].name + " to " + at.name + " at frame " + frame);
-                        car.Value.Add(at);
+                        Engine.SetTouches(Engine.MakeTouch(0, new Vector2(640, 715), frame == 0 ? TouchPhase.Moved : TouchPhase.Stationary));
+                        Engine.Step(Frame);
                     }
-                    // Once on its way from where the blocks found it, it never passes a blocked waypoint.
-                    if (car.Value.Count < 2) continue;
-                    foreach (Waypoint blocked in waypoints.Where(w => w.isBlocked))
-                        Assert.True(Vector3.Distance(blocked.transform.position, car.Key.transform.position) > 1f,
-                            car.Key.carName + " drives through blocked " + blocked.name + " at frame " + frame);
+                    Assert.True(Camera.main.transform.position.z < -1f, "camera at " + Camera.main.transform.position);
+                    Engine.SetTouches(Engine.MakeTouch(0, new Vector2(640, 715), TouchPhase.Ended));
+                    Engine.Step(Frame);
                 }
+                else Drag(dragged.gameObject, new Vector3(round % 2 == 0 ? -6 : 6, 0, -3), 1f);
+
+                var last = drivers.ToDictionary(car => car, car => (Waypoint)null);
+                var driven = drivers.ToDictionary(car => car, car => 0f);
+                for (int frame = 0; frame < 900; frame++)
+                {
+                    var before = drivers.ToDictionary(car => car, car => car.transform.position);
+                    Engine.Step(Frame);
+                    foreach (PlaymatCar car in drivers)
+                    {
+                        driven[car] += Vector3.Distance(before[car], car.transform.position);
+                        Vector3 destination = car.GetComponent<NavMeshAgent>().destination;
+                        Waypoint at = waypoints.FirstOrDefault(w => (w.transform.position - destination).sqrMagnitude < 0.01f);
+                        if (at != null && at != last[car])
+                        {
+                            // Each new destination is free, and one link on from the last: the car keeps to the roads.
+                            Assert.False(at.isBlocked, car.carName + " heads for blocked " + at.name);
+                            Assert.True(last[car] == null || last[car].links.Contains(at), car.carName + " jumps from " + last[car]?.name + " to " + at.name);
+                            last[car] = at;
+                        }
+                        Assert.True(Vector3.Distance(resting.transform.position, car.transform.position) > 1f, car.carName + " drives through Lofty");
+                    }
+                }
+                // Still driving: half a minute takes each of them well round the road.
+                Assert.All(drivers, car => Assert.True(driven[car] > 30f, car.carName + " stood still at " + car.transform.position));
             }
-            Assert.All(steps.Values, visited => Assert.True(visited.Count >= 6));
         }
 
         [Fact]
@@ -250,16 +263,14 @@ namespace Playmat.Tests
             Assert.NotSame(route, Engine.GetField<WaypointPathTracker>(muck.carAI, "pathTracker"));
             agent.speed = 4f;
 
-            // Sent along a path (SetCarPath): its own blockage lifted, touches ignored, at the path's speed,
-            // up to the waypoint before Lofty's blocked one; then its own AI and blockage come back.
+            // Sent along a path (SetCarPath): touches ignored, at the path's speed, up to the waypoint before the
+            // one blocked by Lofty resting there; then its own AI comes back.
             Assert.True(Wp("WP0_1").isBlocked);
             var path = new GameObject("Path").AddComponent<Assets.Scripts.PlaymatHub.Objects.InteractiveObjects.SetCarPath>();
             Engine.SetField(path, "waypoints", new List<Waypoint> { Wp("WP2_-1"), Wp("WP2_1"), Wp("WP1_1"), Wp("WP0_1"), Wp("WP-1_1") });
             Engine.SetField(path, "speedLimit", 6f);
-            int blockedBefore = waypoints.Count(w => w.isBlocked);
             path.OnTrigger(muck.gameObject);
             Assert.True(muck.carAI.isFollowingPath);
-            Assert.Equal(blockedBefore - 1, waypoints.Count(w => w.isBlocked));
             Assert.Equal(6f, agent.speed);
             Drag(muck.gameObject, new Vector3(-20, 0, -10), 0.3f);
             Assert.DoesNotContain("PlaymatCarSelected:Muck", events);
@@ -269,7 +280,6 @@ namespace Playmat.Tests
             Assert.False(muck.carAI.isFollowingPath);
             Assert.True(Vector3.Distance(muck.transform.position, Wp("WP1_1").transform.position) < 2.5f);
             Assert.Equal(4f, agent.speed);
-            Assert.Equal(blockedBefore, waypoints.Count(w => w.isBlocked));
             Vector3 after = muck.transform.position;
             Engine.Run(4f, Frame);
             Assert.True(Vector3.Distance(after, muck.transform.position) > 1f);
