@@ -1,13 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.PlaymatHub.Controllers;
 using Assets.Scripts.PlaymatHub.Objects;
+using Assets.Scripts.PlaymatHub.Objects.PlayableObjects;
 using Assets.Scripts.PlaymatHub.Waypoints;
 using UnityEngine;
 using Xunit;
 
 namespace Playmat.Tests
 {
-    /// <summary>The rules under the cars' jobs: the waypoint search and the blockages.</summary>
+    /// <summary>The rules under the cars' jobs: the waypoint search, the blockages and the obstacle spawner.</summary>
     public class PlaymatRuleTests
     {
         /// <summary>Waypoints under a new WaypointSystem; links given as "from>to" (one-way) or "a-b" (both ways).</summary>
@@ -123,6 +125,52 @@ namespace Playmat.Tests
             first.BlockWaypoints();
             Assert.False(w["A"].isBlocked);
             Assert.True(w["B"].isBlocked);
+        }
+
+        [Fact]
+        public void Rule_ObstacleSpawner_NoMoreThanTheMaximumStandAndEachComesBackRemovable()
+        {
+            // The start's playmat with three obstacles on the spur under a spawner that lets two stand.
+            World.Reset();
+            PlaymatHost.Scenes.RegisterAll();
+            Engine.RegisterScene("ThreeObstacles", () =>
+            {
+                PlaymatHost.Scenes.Playmat();
+                GameObject first = PlaymatHost.Scenes.Find("Obstacle1");
+                foreach (float z in new[] { 8f, -8f })
+                {
+                    GameObject copy = Object.Instantiate(first);
+                    copy.transform.SetParent(first.transform.parent);
+                    copy.transform.position = first.transform.position + new Vector3(0, 0, z);
+                }
+                Engine.SetField(first.transform.parent.GetComponent<ObstacleSpawner>(), "maxObstacles", 2);
+            });
+            Engine.Start("ThreeObstacles", typeof(Assets.Scripts.Main).Assembly);
+            Object.FindObjectOfType<Assets.Scripts.Core.Cameras.MainCameraController>().enabled = false;
+            var controllers = Object.FindObjectsOfType<ObstacleZoneController>();
+            ObstacleZoneController same = controllers.First(c => c.gameObject.name == "Obstacle1");
+            PlaymatCar scoop = PlaymatJobTests.Car("Scoop");
+
+            // The same obstacle cleared again and again, each time with Scoop and its removal button; then a minute on.
+            for (int cleared = 0; cleared <= 3; cleared++)
+            {
+                Camera.main.transform.position = new Vector3(0, 30, 0);
+                for (int frame = 0; frame < 1800 && (cleared == 3 || !same.HasObstacleActivated); frame++)
+                {
+                    Engine.Step(1f / 30f);
+                    Assert.True(controllers.Count(c => c.HasObstacleActivated) <= 2, "three obstacles stand");
+                }
+                if (cleared == 3) break;
+                Assert.True(same.HasObstacleActivated);
+
+                // Scoop (back from the path that the last removal sent it on) brought to it, with the obstacles in view.
+                for (int frame = 0; frame < 600 && scoop.carAI.isFollowingPath; frame++) Engine.Step(1f / 30f);
+                Camera.main.transform.position = new Vector3(15, 45, 0);
+                PlaymatJobTests.Drag(scoop.gameObject, same.transform.position, 14f);
+                same.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+                Assert.False(same.HasObstacleActivated, "the obstacle cannot be removed");
+                Engine.Run(5f, 1f / 30f);
+            }
         }
     }
 }

@@ -38,6 +38,7 @@ namespace Assets.Scripts.PlaymatHub.Objects
 			for (var i = 0; i < controllers.Count; i++)
 			{
 				controllers[i].ObstacleId = i;
+				controllers[i].OnHotSpotComplete += HandleZoneCompete;
 			}
 		}
 
@@ -67,7 +68,6 @@ namespace Assets.Scripts.PlaymatHub.Objects
 	            {
 	                var randomController = viableControllers.Random();
 	                randomController.ActivateOne();
-	                randomController.OnHotSpotComplete += HandleZoneCompete;
 	                activatedObstaclesCount++;
 	            }
 

@@ -129,6 +129,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.Zones
             InvokeSolvedAction();
 			Deactivate();
 			EventDispatcher.Instance.RemoveListener("StartObstacleRemoval", ObstacleBtnTouchHandler);
+			isWaitingForBuildButton = false;
         }
 
         protected override void OnTriggerExit(Collider collider)
