@@ -148,27 +148,30 @@ namespace Playmat.Tests
             Engine.Start("ThreeObstacles", typeof(Assets.Scripts.Main).Assembly);
             Object.FindObjectOfType<Assets.Scripts.Core.Cameras.MainCameraController>().enabled = false;
             var controllers = Object.FindObjectsOfType<ObstacleZoneController>();
-            ObstacleZoneController same = controllers.First(c => c.gameObject.name == "Obstacle1");
             PlaymatCar scoop = PlaymatJobTests.Car("Scoop");
 
-            // The same obstacle cleared again and again, each time with Scoop and its removal button; then a minute on.
-            for (int cleared = 0; cleared <= 3; cleared++)
+            // Whichever obstacle stands first is cleared at once, while the next spawn is pending, with Scoop and its
+            // removal button; four times, so one of the three comes back and is cleared again; then a minute on.
+            for (int cleared = 0; cleared <= 4; cleared++)
             {
+                // Scoop back from the path that the last removal sent it on, with the obstacles in view (none appears).
+                Camera.main.transform.position = new Vector3(15, 45, 0);
+                for (int frame = 0; frame < 600 && scoop.carAI.isFollowingPath; frame++) Engine.Step(1f / 30f);
                 Camera.main.transform.position = new Vector3(0, 30, 0);
-                for (int frame = 0; frame < 1800 && (cleared == 3 || !same.HasObstacleActivated); frame++)
+                ObstacleZoneController standing = null;
+                for (int frame = 0; frame < 1800 && (cleared == 4 || standing == null); frame++)
                 {
                     Engine.Step(1f / 30f);
                     Assert.True(controllers.Count(c => c.HasObstacleActivated) <= 2, "three obstacles stand");
+                    standing = controllers.FirstOrDefault(c => c.HasObstacleActivated);
                 }
-                if (cleared == 3) break;
-                Assert.True(same.HasObstacleActivated);
+                if (cleared == 4) break;
+                Assert.NotNull(standing);
 
-                // Scoop (back from the path that the last removal sent it on) brought to it, with the obstacles in view.
-                for (int frame = 0; frame < 600 && scoop.carAI.isFollowingPath; frame++) Engine.Step(1f / 30f);
                 Camera.main.transform.position = new Vector3(15, 45, 0);
-                PlaymatJobTests.Drag(scoop.gameObject, same.transform.position, 14f);
-                same.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
-                Assert.False(same.HasObstacleActivated, "the obstacle cannot be removed");
+                PlaymatJobTests.Drag(scoop.gameObject, standing.transform.position, 14f);
+                standing.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+                Assert.False(standing.HasObstacleActivated, "the obstacle cannot be removed");
                 Engine.Run(5f, 1f / 30f);
             }
         }

@@ -82,9 +82,9 @@ namespace Assets.Scripts.PlaymatHub.Objects
 		/// </summary>
 		private void HandleZoneCompete()
 		{
-			// Frees a slot when a zone is cleared.
-			activatedObstaclesCount--;
-			SpawnRandomObstacle();
+			// Frees a slot when a zone is cleared; restarts the loop only if it had stopped at the maximum,
+			// so one loop runs.
+			if (activatedObstaclesCount-- >= maxObstacles) { SpawnRandomObstacle(); }
 		}
 	}	
 }
