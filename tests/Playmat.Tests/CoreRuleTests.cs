@@ -162,6 +162,14 @@ namespace Playmat.Tests
                 Assert.False(store.ObjectExists<bool>("flag"));
                 Assert.False(store.ObjectExists<double>("gone"));
 
+                // A key saved under two types is written once; a save that fails leaves the file as it was.
+                store.UpdateValue("k", "five", true);
+                Assert.Throws<Exception>(() => store.UpdateValue("type", typeof(int), true));
+                World.Reset();
+                DataStorageManager.Instance.LoadFromDisk(file);
+                Assert.Equal(7L, DataStorageManager.Instance.GetObject<long>("late"));
+                Assert.True(DataStorageManager.Instance.ObjectExists<int>("k") ^ DataStorageManager.Instance.ObjectExists<string>("k"));
+
                 // ClearAll empties the file too.
                 store.ClearAll();
                 World.Reset();

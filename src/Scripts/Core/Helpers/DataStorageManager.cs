@@ -188,7 +188,6 @@ namespace Scripts.Core.Helpers
             // Nothing is written until LoadFromDisk has set the file location.
             if (serializer != null && !string.IsNullOrEmpty(fileLocation))
             {
-                var streamWriter = new System.IO.StreamWriter(fileLocation);
                 fsData data;
                 var objectsToSaveDictionary = new Dictionary<string, object>();
 
@@ -198,15 +197,18 @@ namespace Scripts.Core.Helpers
                     {
                         if (pair.Value.saveToDisk)
                         {
-                            // The file holds one flat name-to-object map. On load, each value is
+                            // The file holds one flat name-to-object map: a key saved under two types
+                            // keeps the value filed under the later type. On load, each value is
                             // refiled under the type the serializer rebuilds for it.
-                            objectsToSaveDictionary.Add(pair.Value.name, pair.Value.storedObject);
+                            objectsToSaveDictionary[pair.Value.name] = pair.Value.storedObject;
                         }
                     }
                 }
 
-                // A serializer failure or warning raises an exception at this point.
+                // A serializer failure or warning raises an exception at this point, before the file
+                // is opened, so the file keeps what it held.
                 serializer.TrySerialize(typeof(Dictionary<string, object>), objectsToSaveDictionary, out data).AssertSuccessWithoutWarnings();
+                var streamWriter = new System.IO.StreamWriter(fileLocation);
                 streamWriter.Write(data);
                 streamWriter.Close();
             }
@@ -223,7 +225,7 @@ namespace Scripts.Core.Helpers
             //Make sure file exists
             if (File.Exists(fileLocation))
             {
-                var streamReader = new System.IO.StreamReader(fileLocation);
+                using var streamReader = new System.IO.StreamReader(fileLocation);
 
                 //Load the data
                 //make sure we aren't reading nothing
