@@ -308,6 +308,8 @@ namespace Playmat.Tests
             var stages = site.GetComponentsInChildren<Assets.Scripts.PlaymatHub.Objects.Zones.BuildingZone>(true);
             Assert.Single(stages, z => z.gameObject.activeSelf);
             Vector3 spot = site.transform.position;
+            // The required car named with capitals still matches.
+            foreach (var z in stages) Engine.SetField(z, "requiredCarName", "Muck");
 
             // The wrong car dragged onto the site hears which car is needed.
             Drag(Car("Scoop").gameObject, spot, 5f);

@@ -38,8 +38,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.Zones
 
         public string GetRequiredCarName()
         {
-            // Car names are lowered before comparison but requiredCarName is not, so it must be
-            // entered in lower case or no car ever matches.
+            // Car names are lowered before comparison, so requiredCarName is lowered too.
             return requiredCarName.ToLower();
         }
 
@@ -81,7 +80,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.Zones
             if (carScript != null && PlaymatCarController.CarWillTriggerZone(collider.gameObject))
             {
                 string carName = carScript.carName.ToLower();
-                return carName == requiredCarName;
+                return carName == GetRequiredCarName();
             }
             return false;
         }
