@@ -308,8 +308,10 @@ namespace Playmat.Tests
             var stages = site.GetComponentsInChildren<Assets.Scripts.PlaymatHub.Objects.Zones.BuildingZone>(true);
             Assert.Single(stages, z => z.gameObject.activeSelf);
             Vector3 spot = site.transform.position;
-            // The required car named with capitals still matches.
+            // The required car named with capitals still matches; the site completes once.
             foreach (var z in stages) Engine.SetField(z, "requiredCarName", "Muck");
+            int completes = 0;
+            site.OnHotSpotComplete += () => completes++;
 
             // The wrong car dragged onto the site hears which car is needed.
             Drag(Car("Scoop").gameObject, spot, 5f);
@@ -340,6 +342,7 @@ namespace Playmat.Tests
                 Engine.Run(3f, Frame);
             }
 
+            Assert.Equal(1, completes);
             Assert.Contains("BuildingComplete:", events);
             Assert.Contains("AllBuildingsComplete:", events);
             Assert.NotEmpty(World.Saw("all_sites_complete_bob_1 on VoiceOver"));

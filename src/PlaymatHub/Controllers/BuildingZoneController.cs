@@ -168,8 +168,6 @@ namespace Assets.Scripts.PlaymatHub.Controllers
             if (currentBuildingZone == null)
             {
                 DeactivateAll();
-
-                Complete();
             }
             else
             {
