@@ -404,6 +404,21 @@ namespace Playmat.Tests
             Camera.main.transform.position = new Vector3(0, 30, 0);
             Engine.Run(15f, Frame);
             Assert.True(controller.HasObstacleActivated);
+
+            // A zone of another kind under the controller, once solved, opens the road too.
+            var plain = new GameObject("PlainZone").AddComponent<PlainZone>();
+            Engine.SetField(controller, "hotSpotZones", new Assets.Scripts.PlaymatHub.Objects.Zones.HotSpotZone[] { plain });
+            controller.ActivateOne();
+            plain.Solve();
+            Assert.False(controller.HasObstacleActivated);
+            Assert.False(end.isBlocked);
+        }
+
+        private class PlainZone : Assets.Scripts.PlaymatHub.Objects.Zones.HotSpotZone
+        {
+            public override void Activate() { }
+            public override void Deactivate() { }
+            public void Solve() { InvokeSolvedAction(); }
         }
 
         [Fact]

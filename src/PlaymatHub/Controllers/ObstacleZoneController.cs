@@ -75,7 +75,7 @@ namespace Assets.Scripts.PlaymatHub.Controllers
         /// <param name="zone"></param>
         private void ObstacleCompletedHandler(HotSpotZone zone)
         {
-            ObstacleZone completedZone = zone as ObstacleZone;
+            HotSpotZone completedZone = zone;
 
             // Ignores solve events that arrive after this controller has already completed.
             if (!HasObstacleActivated)
