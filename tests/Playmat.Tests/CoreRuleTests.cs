@@ -47,12 +47,19 @@ namespace Playmat.Tests
             Assert.Equal(2, calls.Count);
             Assert.False(dispatcher.ListenerExists("E", second));
 
+            // Removed and added again before the next send: it stays.
+            dispatcher.AddListener("G", second);
+            dispatcher.RemoveListener("G", second);
+            dispatcher.AddListener("G", second);
+            Assert.True(dispatcher.SendEvent("G"));
+            Assert.Equal(3, calls.Count);
+
             // RemoveEvent is at once.
             dispatcher.AddListener("F", second);
             dispatcher.RemoveEvent("F");
             Assert.False(dispatcher.EventExists("F"));
             Assert.False(dispatcher.SendEvent("F"));
-            Assert.Equal(2, calls.Count);
+            Assert.Equal(3, calls.Count);
         }
 
         [Fact]

@@ -53,7 +53,13 @@ namespace Assets.Scripts.Core.Events
             }
 
             // Adding the same delegate twice registers it once. Delegates compare equal by target
-            // and method.
+            // and method. Adding a listener again cancels its pending removal.
+            List<Action<object>> removeFuncList;
+            if (toRemoveEvents.TryGetValue(eventName, out removeFuncList))
+            {
+                removeFuncList.Remove(eventFunc);
+            }
+
             if (!events[eventName].Contains(eventFunc))
             {
                 events[eventName].Add(eventFunc);
