@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Loader;
 using Assets.Scripts;
 using Assets.Scripts.Core.Events;
+using Assets.Scripts.Core.Input;
 using Assets.Scripts.Core.TouchableObjects;
 using Assets.Scripts.Core.TouchableObjects.NavMesh;
 using Assets.Scripts.Core.TriggerSystem.Triggers;
@@ -252,6 +253,11 @@ namespace Playmat.Tests
             List<string> heard = Listen("TouchStart");
             Touches(Finger(0, Vector2.zero, TouchPhase.Began), Finger(3, Vector2.zero, TouchPhase.Began), Finger(1, Vector2.zero, TouchPhase.Began));
             Assert.Equal(new[] { "TouchStart 0" }, heard);
+
+            // A limit set later reaches the input.
+            TouchManager.Instance.SetTouchLimit(4);
+            Touches(Finger(3, Vector2.zero, TouchPhase.Began));
+            Assert.Equal(new[] { "TouchStart 0", "TouchStart 3" }, heard);
         }
 
         /// <summary>

@@ -42,9 +42,9 @@ namespace Assets.Scripts.Core.Input
 
         public void SetTouchLimit(int limit)
         {
-            // Changing the limit after construction does not reach currentInput, which received it
-            // in CreateInput.
+            // The input received the limit in CreateInput, so a later change is passed on to it.
             touchLimit = limit;
+            currentInput.SetTouchLimit(limit);
         }
 
         public Touch GetTouch(int index)
