@@ -472,6 +472,14 @@ namespace Playmat.Tests
             Engine.Run(2f);
             Assert.False(sceneTimerFired);
             Assert.True(persistentTimerFired);
+
+            // A load that launches when loaded ends once.
+            var ended = CoreJobTests.Listen("SceneLoadEnded");
+            var loader = Stage.Go("Loader").AddComponent<Assets.Scripts.Core.Scene.LoadSceneAsync>();
+            Engine.Step(Stage.Dt);
+            loader.LoadScene("MainMenu", true);
+            Engine.Run(0.2f);
+            Assert.Single(ended);
         }
 
         [Fact]

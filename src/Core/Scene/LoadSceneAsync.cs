@@ -76,11 +76,6 @@ namespace Assets.Scripts.Core.Scene
                     // Only in held mode can a LaunchScene event release activation.
                     StartCoroutine(CheckAllowedToLaunchScene());
                 }
-                else
-                {
-                    //we need to make sure on a normal scene change we still launch the event that fires when a scene change has fully occurred.
-                    StartCoroutine(WaitTillSceneLoaded());
-                }
             }
             else
             {
