@@ -95,13 +95,15 @@ namespace Playmat.Tests
             Engine.Run(1f);
             Assert.InRange(forever, 9, 11);
 
-            // Speed 2 halves the time; a paused timer waits.
+            // Speed 2 halves the time, Continue on a running timer changes nothing; a paused timer waits.
             int fast = 0, paused = 0;
             var quick = new Timer();
             quick.SetSpeed(2f);
             quick.Start(1f, () => fast++);
+            quick.Continue();
             Timer waiting = Timer.SetTimeout(0.5f, () => paused++);
             Engine.Run(0.3f);
+            Assert.Equal(0, fast);
             waiting.Pause();
             Engine.Run(0.3f);
             Assert.Equal(1, fast);

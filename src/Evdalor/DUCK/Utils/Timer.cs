@@ -151,8 +151,8 @@ namespace Evdalor.DUCK.Utils
 		/// </summary>
 		public void Continue()
 		{
-			// After completion Duration is zero, so Continue does nothing.
-			if(this.Duration > 0 && ElapsedTime < this.Duration)
+			// After completion Duration is zero, so Continue does nothing; nor on a running timer.
+			if(IsPaused && this.Duration > 0 && ElapsedTime < this.Duration)
 			{
 				IsPaused = false;
 				IsRunning = true;
