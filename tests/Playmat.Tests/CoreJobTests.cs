@@ -212,6 +212,13 @@ namespace Playmat.Tests
             Assert.Equal(TouchableObject.NO_TOUCH_INDEX, car.TouchIndex);
             Assert.Equal(new[] { "ObjectTouched Car", "ObjectReleased Car" }, heard);
             Assert.Equal(new[] { "NavMesh Car True", "NavMesh Car False" }, watcher.seen);
+
+            // A finger that starts on UI over the car does not grab it.
+            EventSystem.current.touchesOverGameObject.Add(0);
+            Touches(Finger(0, onCar, TouchPhase.Began));
+            Touches(Finger(0, onCar, TouchPhase.Ended));
+            EventSystem.current.touchesOverGameObject.Clear();
+            Assert.Equal(2, heard.Count);
         }
 
         [Fact]
@@ -238,12 +245,16 @@ namespace Playmat.Tests
             Assert.False(end.isBlocked);
             Assert.False(marker.activeSelf);
 
-            // Grab: marker shown, touch priority; the finger's floor point becomes the destination.
+            // Grab: marker shown, touch priority; the finger's floor point becomes the destination, not while over UI.
             Touches(Finger(0, World.ScreenOf(car.transform.position), TouchPhase.Began));
             Assert.True(car.IsDragging);
             Assert.True(marker.activeSelf);
             Assert.Equal(10, agent.avoidancePriority);
             Touches(Finger(0, World.ScreenOf(end.transform.position), TouchPhase.Moved));
+            Assert.Equal(8f, agent.destination.x, 2);
+            EventSystem.current.touchesOverGameObject.Add(0);
+            Touches(Finger(0, World.ScreenOf(Vector3.zero), TouchPhase.Moved));
+            EventSystem.current.touchesOverGameObject.Clear();
             Assert.Equal(8f, agent.destination.x, 2);
             Engine.Run(3f);
             Assert.Equal(8f, car.transform.position.x, 2);

@@ -126,7 +126,7 @@ namespace Assets.Scripts.Core.Cameras
 
 			// Only finger 0 can drag, and not when the touch starts over a UI element. Each new
 			// drag clears the old offset and momentum.
-			if(touch.fingerId == 0 && !EventSystem.current.IsPointerOverGameObject() && IsCameraMoveEnabled)
+			if(touch.fingerId == 0 && !EventSystem.current.IsPointerOverGameObject(touch.fingerId) && IsCameraMoveEnabled)
 			{
 				// This start point stays fixed for the whole drag, and each move measures its
 				// offset from it.

@@ -50,7 +50,7 @@ namespace Assets.Scripts.Core.TouchableObjects
         {
             Touch touch = (Touch) parameters;
             // Touches over UI do not reach scene objects.
-            if (!EventSystem.current.IsPointerOverGameObject())
+            if (!EventSystem.current.IsPointerOverGameObject(touch.fingerId))
             {
                 Transform hitObject = RaycastHelper.ScreenRayToTouchable(touch.position);
                 if (hitObject != null)

@@ -65,8 +65,11 @@ namespace UnityEngine.EventSystems
 {
 	public class EventSystem : Behaviour
 	{
-		// Set by the host when the pointer is over UI; false by default.
+		// Set by the host when the mouse pointer is over UI; false by default.
 		public bool pointerOverGameObject;
+
+		// Set by the host: the finger ids of the touches over UI; none by default.
+		public readonly List<int> touchesOverGameObject = new List<int>();
 
 		// The enabled EventSystem on an active object.
 		public static EventSystem current
@@ -85,7 +88,10 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public bool IsPointerOverGameObject() { return pointerOverGameObject; }
+		// Without an id, the mouse pointer's (-1); a touch's pointer id is its finger id.
+		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+
+		public bool IsPointerOverGameObject(int pointerId) { return pointerId == -1 ? pointerOverGameObject : touchesOverGameObject.Contains(pointerId); }
 	}
 }
 

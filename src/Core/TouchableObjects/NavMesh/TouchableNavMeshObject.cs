@@ -151,7 +151,7 @@ namespace Assets.Scripts.Core.TouchableObjects.NavMesh
             
             // Only the finger that grabbed the object steers it, and touches over UI elements are
             // ignored.
-            if (touch.fingerId == TouchIndex && NavMeshAgent != null && !EventSystem.current.IsPointerOverGameObject())
+            if (touch.fingerId == TouchIndex && NavMeshAgent != null && !EventSystem.current.IsPointerOverGameObject(touch.fingerId))
             {
                 NavMeshAgent.SetDestination(RaycastHelper.ScreenRayToFloor(touch.position));
             }
