@@ -212,6 +212,7 @@ namespace Playmat.Tests
             Assert.Equal(TouchableObject.NO_TOUCH_INDEX, car.TouchIndex);
             Assert.Equal(new[] { "ObjectTouched Car", "ObjectReleased Car" }, heard);
             Assert.Equal(new[] { "NavMesh Car True", "NavMesh Car False" }, watcher.seen);
+            Assert.Equal("Touch", car.GetComponent<TouchTrigger>().TriggerType);
 
             // A finger that starts on UI over the car does not grab it.
             EventSystem.current.touchesOverGameObject.Add(0);

@@ -24,7 +24,7 @@ namespace Assets.Scripts.Core.TriggerSystem.NonUseable
 
         protected const string TRIGGER_TYPE = null;
 
-        public string TriggerType
+        public virtual string TriggerType
         {
             get
             {

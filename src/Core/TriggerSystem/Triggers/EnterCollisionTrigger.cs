@@ -8,6 +8,14 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggers
     {
         protected const string TRIGGER_TYPE = "ObjectCollisionEnter";
 
+        public override string TriggerType
+        {
+            get
+            {
+                return TRIGGER_TYPE;
+            }
+        }
+
         /// <summary>
         /// Unity calls this when a collider enters. allowedTypes then filters it.
         /// </summary>

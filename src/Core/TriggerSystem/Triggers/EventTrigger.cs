@@ -13,6 +13,14 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggers
     {
         protected const string TRIGGER_TYPE = "EventTrigger";
 
+        public override string TriggerType
+        {
+            get
+            {
+                return TRIGGER_TYPE;
+            }
+        }
+
         [HideInInspector]
         public List<EventString> eventsToListenFor;
 

@@ -8,6 +8,14 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggers
     {
         protected const string TRIGGER_TYPE = "ObjectCollisionExit";
 
+        public override string TriggerType
+        {
+            get
+            {
+                return TRIGGER_TYPE;
+            }
+        }
+
 		/// <summary>
 		/// Unity calls this when a collider leaves. allowedTypes filters it.
 		/// </summary>

@@ -9,6 +9,14 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggers
     {
         protected const string TRIGGER_TYPE = "Touch";
 
+        public override string TriggerType
+        {
+            get
+            {
+                return TRIGGER_TYPE;
+            }
+        }
+
         public int TouchIndex { get; private set; }
 
         /// <summary>
