@@ -220,6 +220,13 @@ namespace Playmat.Tests
             Touches(Finger(0, onCar, TouchPhase.Ended));
             EventSystem.current.touchesOverGameObject.Clear();
             Assert.Equal(2, heard.Count);
+
+            // Once the touchable is destroyed, its trigger that stays reaches it no more.
+            UnityEngine.Object.Destroy(car);
+            Engine.Step(Frame);
+            Touches(Finger(0, onCar, TouchPhase.Began));
+            Assert.Equal(2, heard.Count);
+            Assert.DoesNotContain(World.Reports, r => r.StartsWith("exception"));
         }
 
         [Fact]

@@ -65,6 +65,7 @@ namespace Assets.Scripts.Core.TouchableObjects
 
 		public override void RemoveListeners()
 		{
+            base.RemoveListeners();
             eventDispatcher.RemoveListener("TouchEnd", OnTouchEnd);
 		}
 

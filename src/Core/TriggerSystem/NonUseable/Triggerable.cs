@@ -23,10 +23,18 @@ namespace Assets.Scripts.Core.TriggerSystem.NonUseable
         }
 
         /// <summary>
-        /// Nothing to remove here. Subclasses add their own listeners and remove them themselves.
+        /// Detaches from the triggers that Start attached to. Subclasses add their own listeners,
+        /// remove them themselves and call this too.
         /// </summary>
         public override void RemoveListeners()
         {
+            foreach (TriggerableElement element in triggerElements)
+            {
+                if (element.trigger != null)
+                {
+                    element.trigger.RemoveTriggerable(this);
+                }
+            }
         }
 
         protected void AttachTriggerable(TriggerableElement[] elements)
