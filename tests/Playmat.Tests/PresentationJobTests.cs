@@ -352,6 +352,12 @@ namespace Playmat.Tests
             EventDispatcher.Instance.SendEvent("BuildingComplete");
             Engine.Run(0.7f);
             Assert.False(balloon.activeSelf);
+
+            // Once its triggerable is destroyed, the trigger that stays shows nothing.
+            UnityEngine.Object.Destroy(balloon.transform.parent.GetComponent<TriggerableComponents>());
+            Engine.Step(Stage.Dt);
+            EventDispatcher.Instance.SendEvent("BuildingComplete");
+            Assert.False(balloon.activeSelf);
         }
 
         [Fact]

@@ -22,6 +22,11 @@ namespace Assets.Scripts.PlaymatHub.Objects
 			trigger.AddTriggerable(this);
 		}
 
+		public void OnDestroy()
+		{
+			trigger.RemoveTriggerable(this);
+		}
+
 		public void HandleTrigger(TriggerObject triggerType, object parameters = null)
 		{
 			// The trigger type and parameters are not used; the event carries only the building

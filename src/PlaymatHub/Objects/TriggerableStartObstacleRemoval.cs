@@ -19,6 +19,11 @@ namespace Assets.Scripts.PlaymatHub.Objects
 			trigger.AddTriggerable(this);
 		}
 
+		public void OnDestroy()
+		{
+			trigger.RemoveTriggerable(this);
+		}
+
 		public void HandleTrigger(TriggerObject triggerType, object parameters = null)
 		{
 			// ObstacleId is set by ObstacleSpawner in its Awake from the child order.

@@ -23,6 +23,11 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggerables
             trigger.AddTriggerable(this);
         }
 
+        public void OnDestroy()
+        {
+            trigger.RemoveTriggerable(this);
+        }
+
         public void HandleTrigger(TriggerObject triggerType, object parameters)
         {
             // Every component gets the same parameters, in array order.

@@ -36,6 +36,14 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggerables
             }
         }
 
+        public void OnDestroy()
+        {
+            foreach (TriggerableCustomEvent eventObj in triggerElements)
+            {
+                eventObj.trigger.RemoveTriggerable(this);
+            }
+        }
+
         public void HandleTrigger(TriggerObject triggerType, object parameters)
         {
             // Triggers that were not listed in triggerElements are ignored.
