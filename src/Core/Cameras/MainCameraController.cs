@@ -311,9 +311,9 @@ namespace Assets.Scripts.Core.Cameras
 				// The bare else above means momentum applies only when nothing is tracked and no
 				// drag is active.
 				targetCameraPosition += curDistOffset;
-				// Each frame removes (1 + momentumDrag)·deltaTime of the momentum. With drag 4 at
-				// 0.02 s, 90% remains per frame.
-				remainingMomentum -= ( curDistOffset + curDistOffset * momentumDrag );
+				// Each frame removes (1 + momentumDrag)·deltaTime of the momentum, at most all of it.
+				// With drag 4 at 0.02 s, 90% remains per frame.
+				remainingMomentum *= Mathf.Max(0f, 1f - Time.deltaTime * (1f + momentumDrag));
 			}
 
 			#endregion
