@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Loader;
 using Assets.Scripts;
 using Assets.Scripts.Core.Events;
+using Assets.Scripts.Core.Input;
 using Assets.Scripts.Core.TouchableObjects;
 using Assets.Scripts.Core.TouchableObjects.NavMesh;
 using Assets.Scripts.Core.TriggerSystem.Triggers;
@@ -47,12 +48,19 @@ namespace Playmat.Tests
             Assert.Equal(2, calls.Count);
             Assert.False(dispatcher.ListenerExists("E", second));
 
+            // Removed and added again before the next send: it stays.
+            dispatcher.AddListener("G", second);
+            dispatcher.RemoveListener("G", second);
+            dispatcher.AddListener("G", second);
+            Assert.True(dispatcher.SendEvent("G"));
+            Assert.Equal(3, calls.Count);
+
             // RemoveEvent is at once.
             dispatcher.AddListener("F", second);
             dispatcher.RemoveEvent("F");
             Assert.False(dispatcher.EventExists("F"));
             Assert.False(dispatcher.SendEvent("F"));
-            Assert.Equal(2, calls.Count);
+            Assert.Equal(3, calls.Count);
         }
 
         [Fact]
@@ -87,13 +95,15 @@ namespace Playmat.Tests
             Engine.Run(1f);
             Assert.InRange(forever, 9, 11);
 
-            // Speed 2 halves the time; a paused timer waits.
+            // Speed 2 halves the time, Continue on a running timer changes nothing; a paused timer waits.
             int fast = 0, paused = 0;
             var quick = new Timer();
             quick.SetSpeed(2f);
             quick.Start(1f, () => fast++);
+            quick.Continue();
             Timer waiting = Timer.SetTimeout(0.5f, () => paused++);
             Engine.Run(0.3f);
+            Assert.Equal(0, fast);
             waiting.Pause();
             Engine.Run(0.3f);
             Assert.Equal(1, fast);
@@ -253,6 +263,11 @@ namespace Playmat.Tests
             List<string> heard = Listen("TouchStart");
             Touches(Finger(0, Vector2.zero, TouchPhase.Began), Finger(3, Vector2.zero, TouchPhase.Began), Finger(1, Vector2.zero, TouchPhase.Began));
             Assert.Equal(new[] { "TouchStart 0" }, heard);
+
+            // A limit set later reaches the input.
+            TouchManager.Instance.SetTouchLimit(4);
+            Touches(Finger(3, Vector2.zero, TouchPhase.Began));
+            Assert.Equal(new[] { "TouchStart 0", "TouchStart 3" }, heard);
         }
 
         /// <summary>

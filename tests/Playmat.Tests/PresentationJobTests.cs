@@ -352,6 +352,12 @@ namespace Playmat.Tests
             EventDispatcher.Instance.SendEvent("BuildingComplete");
             Engine.Run(0.7f);
             Assert.False(balloon.activeSelf);
+
+            // Once its triggerable is destroyed, the trigger that stays shows nothing.
+            UnityEngine.Object.Destroy(balloon.transform.parent.GetComponent<TriggerableComponents>());
+            Engine.Step(Stage.Dt);
+            EventDispatcher.Instance.SendEvent("BuildingComplete");
+            Assert.False(balloon.activeSelf);
         }
 
         [Fact]
@@ -472,6 +478,14 @@ namespace Playmat.Tests
             Engine.Run(2f);
             Assert.False(sceneTimerFired);
             Assert.True(persistentTimerFired);
+
+            // A load that launches when loaded ends once.
+            var ended = CoreJobTests.Listen("SceneLoadEnded");
+            var loader = Stage.Go("Loader").AddComponent<Assets.Scripts.Core.Scene.LoadSceneAsync>();
+            Engine.Step(Stage.Dt);
+            loader.LoadScene("MainMenu", true);
+            Engine.Run(0.2f);
+            Assert.Single(ended);
         }
 
         [Fact]

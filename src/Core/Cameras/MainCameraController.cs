@@ -126,7 +126,7 @@ namespace Assets.Scripts.Core.Cameras
 
 			// Only finger 0 can drag, and not when the touch starts over a UI element. Each new
 			// drag clears the old offset and momentum.
-			if(touch.fingerId == 0 && !EventSystem.current.IsPointerOverGameObject() && IsCameraMoveEnabled)
+			if(touch.fingerId == 0 && !EventSystem.current.IsPointerOverGameObject(touch.fingerId) && IsCameraMoveEnabled)
 			{
 				// This start point stays fixed for the whole drag, and each move measures its
 				// offset from it.
@@ -311,9 +311,9 @@ namespace Assets.Scripts.Core.Cameras
 				// The bare else above means momentum applies only when nothing is tracked and no
 				// drag is active.
 				targetCameraPosition += curDistOffset;
-				// Each frame removes (1 + momentumDrag)·deltaTime of the momentum. With drag 4 at
-				// 0.02 s, 90% remains per frame.
-				remainingMomentum -= ( curDistOffset + curDistOffset * momentumDrag );
+				// Each frame removes (1 + momentumDrag)·deltaTime of the momentum, at most all of it.
+				// With drag 4 at 0.02 s, 90% remains per frame.
+				remainingMomentum *= Mathf.Max(0f, 1f - Time.deltaTime * (1f + momentumDrag));
 			}
 
 			#endregion
