@@ -119,8 +119,8 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
         private Vector3 lastCarPosition;
 
         /// <summary>
-        /// Squared displacement divided by deltaTime, compared with MIN_SPEED. Moving 0.1 units in
-        /// 0.02 s gives 0.01 / 0.02 = 0.5.
+        /// Squared displacement divided by deltaTime squared (the squared speed), compared with
+        /// MIN_SPEED. Moving 0.1 units in 0.02 s gives 0.01 / 0.0004 = 25.
         /// </summary>
         private float carSpeedSqr;
 
@@ -445,7 +445,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
                 return;
             }
 
-            this.carSpeedSqr = (this.transform.position - this.lastCarPosition).sqrMagnitude / Time.deltaTime;
+            this.carSpeedSqr = (this.transform.position - this.lastCarPosition).sqrMagnitude / (Time.deltaTime * Time.deltaTime);
             this.lastCarPosition = this.transform.position;
 
             // With no target, or a reroute waiting, a scripted path ends. Otherwise Reroute is
