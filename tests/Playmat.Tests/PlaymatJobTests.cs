@@ -276,6 +276,7 @@ namespace Playmat.Tests
             Assert.True(muck.carAI.isFollowingPath);
             Assert.Equal(6f, agent.speed);
             Drag(muck.gameObject, new Vector3(-20, 0, -10), 0.3f);
+            Drag(muck.gameObject, new Vector3(0, 0, -17), 0.1f); // let go at the screen's edge
             Assert.DoesNotContain("PlaymatCarSelected:Muck", events);
             Assert.Equal(Wp("WP2_-1").transform.position, agent.destination);
 

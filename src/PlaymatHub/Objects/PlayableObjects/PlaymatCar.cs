@@ -221,8 +221,8 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
             this.eventDispatcher.SendEvent("StartHornButtonFadeTimer", null);
 
             // Released out of bounds: EndDragging is deferred until LateUpdate sees the car near
-            // its destination, or until the timeout fires.
-            if (!isInBounds)
+            // its destination, or until the timeout fires. A car following a path is left on it.
+            if (!isInBounds && (this.carAI == null || !this.carAI.isFollowingPath))
             {
                 Timer.SetTimeout(PlaymatCar.OUT_OF_BOUNDS_DRAGGING_TIME, this.EndOutOfBoundsDragging);
                 this.outOfBoundsDragging = true;
