@@ -570,7 +570,7 @@ namespace Playmat.Tests
         [Fact]
         public void Job20_UiHelpers_FadeFpsLinkFollowerAndImageRandomizer()
         {
-            BaseFadeableButton fade = null;
+            BaseFadeableButton fade = null, shownOnStart = null;
             FPSCounter fps = null;
             LaunchExternalLink link = null;
             RectTransform follower = null;
@@ -583,6 +583,8 @@ namespace Playmat.Tests
                 canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
                 var button = Stage.Go("Fading", canvas);
                 fade = Stage.Add<BaseFadeableButton>(button, "btnCanvasGroup", button.AddComponent<CanvasGroup>(), "fadeTime", 0.5f, "isHiddenOnStart", true);
+                var shown = Stage.Go("Shown", canvas);
+                shownOnStart = Stage.Add<BaseFadeableButton>(shown, "btnCanvasGroup", shown.AddComponent<CanvasGroup>(), "fadeTime", 0.5f);
                 var counter = Stage.Go("Fps", canvas);
                 Stage.Go("Label", counter).AddComponent<Text>();
                 fps = Stage.Add<FPSCounter>(counter, "refreshRate", 0.5f);
@@ -610,6 +612,9 @@ namespace Playmat.Tests
             Engine.Run(0.6f);
             Assert.True(hidden);
             Assert.False(fade.gameObject.activeSelf);
+            // One not hidden on start stays shown until told to hide.
+            Assert.True(shownOnStart.gameObject.activeSelf);
+            Assert.Equal(1f, shownOnStart.GetComponent<CanvasGroup>().alpha);
 
             Assert.Equal("FPS: 30", fps.GetComponentInChildren<Text>().text);
             link.LaunchLink();

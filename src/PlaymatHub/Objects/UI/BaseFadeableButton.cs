@@ -18,7 +18,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.UI {
         private float initialAlpha;
         private float fadeTimePassed;
 
-        protected FadeState currentFadeState;
+        protected FadeState currentFadeState = FadeState.Showing;
         private Action fadeInFinishedAction;
         private Action fadeOutFinishedAction;
 
