@@ -30,14 +30,22 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
 
         private bool isSounding;
 
+        private Timer middleTimer;
+
         public void SoundHorn()
         {
             this.horn2DAudioSource.loop = false;
             this.horn2DAudioSource.Stop();
             this.horn2DAudioSource.clip = this.hornClipStart;
             this.horn2DAudioSource.Play();
-            // After the start clip's length, the middle clip loops until StopHorn is called.
-            Timer.SetTimeout(this.hornClipStart.length, this.PlayMiddle);
+            // After the start clip's length, the middle clip loops until StopHorn is called. A
+            // timeout still pending from an earlier press is stopped, so it cannot cut this one short.
+            if (this.middleTimer != null)
+            {
+                this.middleTimer.Stop();
+            }
+
+            this.middleTimer = Timer.SetTimeout(this.hornClipStart.length, this.PlayMiddle);
             this.isSounding = true;
         }
 
