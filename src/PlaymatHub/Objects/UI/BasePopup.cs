@@ -13,6 +13,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.UI {
         [SerializeField] private List<ImageRandomizer> imageRandomizers;
         [SerializeField] private Animator animator;
         [SerializeField] private float autoHideDelay = 3f;
+        private IEnumerator hideCoroutine;
 
         protected virtual void Show(object obj) {
             ChooseImages();
@@ -20,8 +21,13 @@ namespace Assets.Scripts.PlaymatHub.Objects.UI {
 
             if (autoHideDelay > 0) {
                 // The coroutine belongs to this behaviour and stops if the object is deactivated
-                // before the delay ends.
-                StartCoroutine(HideAfterTime());
+                // before the delay ends. One still pending from an earlier Show is stopped, so it
+                // cannot hide this one early.
+                if (hideCoroutine != null) {
+                    StopCoroutine(hideCoroutine);
+                }
+                hideCoroutine = HideAfterTime();
+                StartCoroutine(hideCoroutine);
             }
         }
 
