@@ -14,8 +14,9 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
         public NavMeshAgent agent;
 
         /// <summary>
-        /// Slerp factor is maxTurnAngle divided by the angle. With 1 and a 20 degree gap the axle
-        /// moves 1/20 of the way per frame. At 0 degrees the factor is infinite and clamps to 1.
+        /// Slerp factor is maxTurnAngle divided by the angle between the axle and its target. With 1
+        /// and a 20 degree gap the axle moves 1/20 of the way per frame. At 0 degrees the factor is
+        /// infinite and clamps to 1.
         /// </summary>
         public float maxTurnAngle = 1f;
 
@@ -51,16 +52,17 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
                 this.wheelDirection = Quaternion.LookRotation(this.transform.forward);
             }
 
-            this.wheelRotationAngle = Quaternion.Angle(this.transform.rotation, this.wheelDirection);
-            this.LerpWheelRotation(this.frontAxel, this.wheelDirection, this.wheelRotationAngle);
-            this.LerpWheelRotation(this.rightAxel, this.wheelDirection, this.wheelRotationAngle);
+            this.LerpWheelRotation(this.frontAxel, this.wheelDirection);
+            this.LerpWheelRotation(this.rightAxel, this.wheelDirection);
         }
 
-        private void LerpWheelRotation(Transform wheel, Quaternion newRotation, float angle)
+        private void LerpWheelRotation(Transform wheel, Quaternion newRotation)
         {
             if (wheel != null)
             {
-                wheel.rotation = Quaternion.Slerp(wheel.rotation, newRotation, this.maxTurnAngle / angle);
+                // The angle is the axle's own gap to its target, not the body's.
+                this.wheelRotationAngle = Quaternion.Angle(wheel.rotation, newRotation);
+                wheel.rotation = Quaternion.Slerp(wheel.rotation, newRotation, this.maxTurnAngle / this.wheelRotationAngle);
             }
         }
     }
