@@ -30,7 +30,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.UI {
             // The button is kept across scene loads, including the reload it triggers itself. It
             // is also hidden from the Hierarchy window.
             Object.DontDestroyOnLoad(View);
-            View.hideFlags = HideFlags.HideInHierarchy;
+            View.gameObject.hideFlags = HideFlags.HideInHierarchy;
         }
 
         private static void HandleDebugButtonClicked() {
