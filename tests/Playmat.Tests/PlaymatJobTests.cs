@@ -254,9 +254,6 @@ namespace Playmat.Tests
 
             // Held still (a jam): after unstuckDelay (3 s) the AI gives up the route and finds another.
             for (int frame = 0; frame < 300 && muck.Speed < 1f; frame++) Engine.Step(Frame);
-            // Driving on at 1000 frames a second is no jam: no slow time counts.
-            Engine.Run(1f, 0.001f);
-            Assert.Equal(0f, Engine.GetField<float>(muck.carAI, "lowSpeedTimer"));
             // (The new route may start the same way, so the AI's route itself is read.)
             agent.speed = 0f;
             object route = Engine.GetField<WaypointPathTracker>(muck.carAI, "pathTracker");
@@ -287,6 +284,9 @@ namespace Playmat.Tests
             Vector3 after = muck.transform.position;
             Engine.Run(4f, Frame);
             Assert.True(Vector3.Distance(after, muck.transform.position) > 1f);
+            // Driving on at 1000 frames a second is no jam: no slow time counts.
+            Engine.Run(1f, 0.001f);
+            Assert.Equal(0f, Engine.GetField<float>(muck.carAI, "lowSpeedTimer"));
         }
 
         /// <summary>Starts the game in the start's own playmat scene (examples/PlaymatHost) and lets it settle.</summary>
