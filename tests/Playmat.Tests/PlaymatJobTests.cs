@@ -273,6 +273,7 @@ namespace Playmat.Tests
             Assert.True(muck.carAI.isFollowingPath);
             Assert.Equal(6f, agent.speed);
             Drag(muck.gameObject, new Vector3(-20, 0, -10), 0.3f);
+            Drag(muck.gameObject, new Vector3(0, 0, -17), 0.1f); // let go at the screen's edge
             Assert.DoesNotContain("PlaymatCarSelected:Muck", events);
             Assert.Equal(Wp("WP2_-1").transform.position, agent.destination);
 
@@ -283,6 +284,9 @@ namespace Playmat.Tests
             Vector3 after = muck.transform.position;
             Engine.Run(4f, Frame);
             Assert.True(Vector3.Distance(after, muck.transform.position) > 1f);
+            // Driving on at 1000 frames a second is no jam: no slow time counts.
+            Engine.Run(1f, 0.001f);
+            Assert.Equal(0f, Engine.GetField<float>(muck.carAI, "lowSpeedTimer"));
         }
 
         /// <summary>Starts the game in the start's own playmat scene (examples/PlaymatHost) and lets it settle.</summary>
