@@ -18,9 +18,7 @@ namespace Assets.Scripts
         [RuntimeInitializeOnLoadMethod()]
         private static void Init()
         {
-            TouchManager touchManager = TouchManager.Instance;
-
-            touchManager.SetTouchLimit(2);
+            TouchManager.Instance.SetTouchLimit(2);
 
             // Channels are created before the signaler starts, so touch responses can find them.
             AudioChannels.CreateChannels();

@@ -33,9 +33,7 @@ namespace Evdalor.DUCK.Utils
 			// reproduced.
 			var random = new System.Random(seed);
 
-			var array = ShuffleCollection(collection, random);
-
-			return array;
+			return ShuffleCollection(collection, random);
 		}
 
 		/// <summary>
@@ -48,9 +46,7 @@ namespace Evdalor.DUCK.Utils
 		{
 			var random = new System.Random();
 
-			var array = ShuffleCollection(collection, random);
-
-			return array;
+			return ShuffleCollection(collection, random);
 		}
 
 		private static T[] ShuffleCollection<T>(this IEnumerable<T> collection, System.Random random)

@@ -8,14 +8,14 @@ namespace Evdalor.DUCK.Utils
 		/// <summary>
 		/// Destroys all children of the transform.
 		/// </summary>
-		/// <param name="transfom">The parent transform.</param>
-		public static void DestroyAllChildren(this Transform transfom)
+		/// <param name="transform">The parent transform.</param>
+		public static void DestroyAllChildren(this Transform transform)
 		{
 			// Going backwards keeps the remaining indices valid when DestroyImmediate removes a
 			// child at once.
-			for(int i = transfom.childCount - 1; i >= 0; i--)
+			for(int i = transform.childCount - 1; i >= 0; i--)
 			{
-				var child = transfom.GetChild(i);
+				var child = transform.GetChild(i);
 
 				// Destroy is not allowed outside play mode, so DestroyImmediate is used there. In
 				// play mode Destroy waits until the end of the frame, so childCount is unchanged

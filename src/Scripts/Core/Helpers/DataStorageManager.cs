@@ -191,9 +191,9 @@ namespace Scripts.Core.Helpers
                 fsData data;
                 var objectsToSaveDictionary = new Dictionary<string, object>();
 
-                foreach (var outerPair in typeDictionary.Values)
+                foreach (var objectsOfType in typeDictionary.Values)
                 {
-                    foreach (var pair in outerPair)
+                    foreach (var pair in objectsOfType)
                     {
                         if (pair.Value.saveToDisk)
                         {
@@ -231,9 +231,9 @@ namespace Scripts.Core.Helpers
                 //make sure we aren't reading nothing
                 if (streamReader.BaseStream.Length != 0)
                 {
-                    object datClass = null;
-                    serializer.TryDeserialize(fsJsonParser.Parse(streamReader.ReadToEnd()), typeof(Dictionary<string, object>), ref datClass).AssertSuccessWithoutWarnings();
-                    loadedObjects = datClass as Dictionary<string, object>;
+                    object deserialized = null;
+                    serializer.TryDeserialize(fsJsonParser.Parse(streamReader.ReadToEnd()), typeof(Dictionary<string, object>), ref deserialized).AssertSuccessWithoutWarnings();
+                    loadedObjects = deserialized as Dictionary<string, object>;
                 }
 
                 streamReader.Close();
