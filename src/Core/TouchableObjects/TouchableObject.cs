@@ -43,7 +43,7 @@ namespace Assets.Scripts.Core.TouchableObjects
 
         public const int NO_TOUCH_INDEX = -1;
 
-        public override void HandleTrigger(TriggerObject triggerType, object parameters)
+        public override void HandleTrigger(TriggerObject sourceTrigger, object parameters)
         {
             TouchObject((int) parameters);
         }

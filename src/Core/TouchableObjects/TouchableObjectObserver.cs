@@ -64,14 +64,14 @@ namespace Assets.Scripts.Core.TouchableObjects
         {
             // The event payload must be a GameObject. Objects without a TouchableObject are
             // ignored.
-            GameObject touched_object = (GameObject) parameters;
-            TouchableObject obj = touched_object.GetComponent<TouchableObject>();
+            GameObject touchedObject = (GameObject) parameters;
+            TouchableObject touchable = touchedObject.GetComponent<TouchableObject>();
 
-            if (obj != null)
+            if (touchable != null)
             {
-                if (toObserveList.Contains(obj.TouchableType) || toObserveList.Count == 0)
+                if (toObserveList.Contains(touchable.TouchableType) || toObserveList.Count == 0)
                 {
-                    HandleTouchable(obj.TouchableType, touched_object, touched);
+                    HandleTouchable(touchable.TouchableType, touchedObject, touched);
                 }
             }
         }

@@ -27,9 +27,9 @@ namespace Assets.Scripts.PlaymatHub.Objects
 			trigger.RemoveTriggerable(this);
 		}
 
-		public void HandleTrigger(TriggerObject triggerType, object parameters = null)
+		public void HandleTrigger(TriggerObject sourceTrigger, object parameters = null)
 		{
-			// The trigger type and parameters are not used; the event carries only the building
+			// The source trigger and parameters are not used; the event carries only the building
 			// name.
 			EventDispatcher.Instance.SendEvent("StartBuild", buildingName);
 		}

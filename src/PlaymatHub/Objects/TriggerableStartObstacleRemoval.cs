@@ -24,7 +24,7 @@ namespace Assets.Scripts.PlaymatHub.Objects
 			trigger.RemoveTriggerable(this);
 		}
 
-		public void HandleTrigger(TriggerObject triggerType, object parameters = null)
+		public void HandleTrigger(TriggerObject sourceTrigger, object parameters = null)
 		{
 			// ObstacleId is set by ObstacleSpawner in its Awake from the child order.
 			EventDispatcher.Instance.SendEvent("StartObstacleRemoval", obstacleZoneController.ObstacleId);

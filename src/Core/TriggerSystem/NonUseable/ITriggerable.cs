@@ -7,6 +7,6 @@ namespace Assets.Scripts.Core.TriggerSystem.NonUseable {
         /// The parameters argument is an untyped object, so each implementation must cast it and
         /// cope with null.
         /// </summary>
-        void HandleTrigger(TriggerObject triggerType, object parameters);
+        void HandleTrigger(TriggerObject sourceTrigger, object parameters);
     }
 }

@@ -66,15 +66,15 @@ namespace Assets.Scripts.Core.TriggerSystem.NonUseable
                 return;
             }
 
-            var list = from trigger in TriggerableList
-                where trigger != null
-                select trigger;
+            var list = from triggerable in TriggerableList
+                where triggerable != null
+                select triggerable;
 
             // Handlers must not add or remove targets on this trigger during the loop, because the
             // list is being enumerated.
-            foreach (ITriggerable trigger in list)
+            foreach (ITriggerable triggerable in list)
             {
-                trigger.HandleTrigger(this, parameters);
+                triggerable.HandleTrigger(this, parameters);
             }
 
             // With disableOnTrigger set, only the first dispatch goes out and every later one is

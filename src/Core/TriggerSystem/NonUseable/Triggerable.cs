@@ -48,6 +48,6 @@ namespace Assets.Scripts.Core.TriggerSystem.NonUseable
             }
         }
 
-        public abstract void HandleTrigger(TriggerObject triggerType, object parameters);
+        public abstract void HandleTrigger(TriggerObject sourceTrigger, object parameters);
     }
 }

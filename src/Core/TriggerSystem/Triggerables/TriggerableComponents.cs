@@ -28,7 +28,7 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggerables
             trigger.RemoveTriggerable(this);
         }
 
-        public void HandleTrigger(TriggerObject triggerType, object parameters)
+        public void HandleTrigger(TriggerObject sourceTrigger, object parameters)
         {
             // Every component gets the same parameters, in array order.
             foreach (TriggerableComponent component in triggerableComponents)

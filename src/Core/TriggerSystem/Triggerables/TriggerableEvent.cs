@@ -15,7 +15,7 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggerables
 
         public List<TriggerableCustomEvent> triggerElements;
 
-        Dictionary<TriggerObject, string> eventsDictonary;
+        Dictionary<TriggerObject, string> eventsDictionary;
         Dictionary<TriggerObject, object> parametersDictionary;
 
         /// <summary>
@@ -23,13 +23,13 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggerables
         /// </summary>
         public void Awake()
         {
-            eventsDictonary = new Dictionary<TriggerObject, string>();
+            eventsDictionary = new Dictionary<TriggerObject, string>();
             parametersDictionary = new Dictionary<TriggerObject, object>();
 
             foreach (TriggerableCustomEvent eventObj in triggerElements)
             {
                 eventObj.trigger.AddTriggerable(this);
-                eventsDictonary.Add(eventObj.trigger, eventObj.event_type);
+                eventsDictionary.Add(eventObj.trigger, eventObj.event_type);
                 // The parameter is fixed at Awake and boxed once. Whatever the trigger passes is
                 // ignored.
                 parametersDictionary.Add(eventObj.trigger, GetParameters(eventObj));
@@ -44,12 +44,12 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggerables
             }
         }
 
-        public void HandleTrigger(TriggerObject triggerType, object parameters)
+        public void HandleTrigger(TriggerObject sourceTrigger, object parameters)
         {
             // Triggers that were not listed in triggerElements are ignored.
-            if (eventsDictonary.ContainsKey(triggerType))
+            if (eventsDictionary.ContainsKey(sourceTrigger))
             {
-                EventDispatcher.Instance.SendEvent(eventsDictonary[triggerType], parametersDictionary[triggerType]);
+                EventDispatcher.Instance.SendEvent(eventsDictionary[sourceTrigger], parametersDictionary[sourceTrigger]);
             }
         }
 

@@ -32,9 +32,9 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggers
         {
             EventDispatcher dispatcher =  EventDispatcher.Instance;
 
-            foreach (EventString type in eventsToListenFor)
+            foreach (EventString eventString in eventsToListenFor)
             {
-                dispatcher.AddListener(type.type, OnEventTrigger);
+                dispatcher.AddListener(eventString.type, OnEventTrigger);
             }
         }
 
@@ -42,9 +42,9 @@ namespace Assets.Scripts.Core.TriggerSystem.Triggers
 		{
             EventDispatcher dispatcher = EventDispatcher.Instance;
 
-			foreach (EventString type in eventsToListenFor)
+			foreach (EventString eventString in eventsToListenFor)
 			{
-				dispatcher.RemoveListener(type.type, OnEventTrigger);
+				dispatcher.RemoveListener(eventString.type, OnEventTrigger);
 			}
 		}
 
