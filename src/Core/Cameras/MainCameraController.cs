@@ -185,14 +185,14 @@ namespace Assets.Scripts.Core.Cameras
 
 		private void OnObjectTouched(object parameters)
 		{
-			var gameObject = parameters as GameObject;
+			var touchedObject = parameters as GameObject;
 
-			if(gameObject == null)
+			if(touchedObject == null)
 				return;
 
 			// Duplicate touches are not added twice. Only the first entry is followed.
-			if(!trackingObjects.Contains(gameObject))
-				trackingObjects.Add(gameObject);
+			if(!trackingObjects.Contains(touchedObject))
+				trackingObjects.Add(touchedObject);
 
 			// The trace point is set only when the first object arrives, so the first tracking
 			// frame sees no movement.
@@ -202,20 +202,20 @@ namespace Assets.Scripts.Core.Cameras
 
 		private void OnObjectReleased(object parameters)
 		{
-			var gameObject = parameters as GameObject;
+			var releasedObject = parameters as GameObject;
 
-			if(gameObject == null)
+			if(releasedObject == null)
 				return;
 
-			if(trackingObjects.Contains(gameObject))
+			if(trackingObjects.Contains(releasedObject))
 			{
 				// When the followed object leaves and another remains, the trace point moves to
 				// the next object. This avoids a one-frame jump equal to the distance between
 				// them.
-				if(trackingObjects.IndexOf(gameObject) == 0 && trackingObjects.Count > 1)
+				if(trackingObjects.IndexOf(releasedObject) == 0 && trackingObjects.Count > 1)
 					lastTracingPoint = trackingObjects[1].transform.position;//Moving the centering point the second object, if there is at least 2 objects.
 
-				trackingObjects.Remove(gameObject);
+				trackingObjects.Remove(releasedObject);
 			}
 
 			// Any release stops momentum and the drag offset, even for an object that was not
@@ -239,9 +239,9 @@ namespace Assets.Scripts.Core.Cameras
 				Vector3 viewportPos = mainCamera.WorldToViewportPoint(currentTracingPoint); // object's position, convert to viewport ratio (0-1).
 
 				//Viewport's size that is considered is 'off-center', so the function can start moving toward the target.
-				float centralAreaOutsideBoundMax = ( 1f + centralArea * 1 ) * 0.5f;
+				float centralAreaOutsideBoundMax = ( 1f + centralArea ) * 0.5f;
 				// With centralArea 0.4 these are 0.7 and 0.3.
-				float centralAreaOutsideBoundMin = ( 1f - centralArea * 1 ) * 0.5f;
+				float centralAreaOutsideBoundMin = ( 1f - centralArea ) * 0.5f;
 
 				//Applying new view position.
 				Vector3 diffPos = currentTracingPoint - lastTracingPoint;

@@ -10,10 +10,6 @@ namespace Assets.Scripts.Core.Events
     /// </summary>
     public class EventDispatchObject : MonoBehaviour
     {
-        public EventDispatchObject()
-        {
-        }
-
         public void SendEvent(string eventName)
         {
             GenericSingleton<EventDispatcher>.Instance.SendEvent(eventName);

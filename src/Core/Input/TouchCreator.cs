@@ -23,8 +23,7 @@ namespace Assets.Scripts.Core.Input
         public TouchCreator()
         {
             touchValues = new Dictionary<string, FieldInfo>();
-            BindingFlags bindingAttr = BindingFlags.Instance | BindingFlags.NonPublic;
-            FieldInfo[] fields = typeof(Touch).GetFields(bindingAttr);
+            FieldInfo[] fields = typeof(Touch).GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
 
             foreach (var fieldInfo in fields)
             {

@@ -33,9 +33,7 @@ namespace Assets.Scripts.Core.Input
         private void GatherTouches()
         {
             touches.Clear();
-            Touch[] touchEvents = UnityEngine.Input.touches;
-
-            foreach (Touch touch in touchEvents)
+            foreach (Touch touch in UnityEngine.Input.touches)
             {
                 // Stops at the first touch at or above the limit. For example, with limit 2 and
                 // fingerIds [0,3,1], only finger 0 is kept.

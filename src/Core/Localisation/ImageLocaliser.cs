@@ -11,10 +11,6 @@ namespace Assets.Scripts.Core.Localisation
         [SerializeField]
         private Image localisableImage;
 
-        public ImageLocaliser()
-        {
-        }
-
         private void Start()
         {
             // The sprite name must end in a 2-character language id. The scene's sprite is kept

@@ -31,10 +31,10 @@ namespace Assets.Scripts.Core.Localisation
         static LocalisationController()
         {
             // Resources paths use '/', which this character is on every platform.
-            char pathSeperator = Path.AltDirectorySeparatorChar;
+            char pathSeparator = Path.AltDirectorySeparatorChar;
 
             // load all data about languages and localisation for text and sprites
-            var localisationDataTextAsset = Resources.Load<TextAsset>(LOCALISATION_FOLDER + pathSeperator + "localisation_data");
+            var localisationDataTextAsset = Resources.Load<TextAsset>(LOCALISATION_FOLDER + pathSeparator + "localisation_data");
             // Expects "localisation_data" to hold "languages", each entry with a "code" and an
             // "id", and "localised_text".
             localisationData = JSON.Parse(localisationDataTextAsset.text)["localisation_data"];
@@ -43,28 +43,28 @@ namespace Assets.Scripts.Core.Localisation
             // gather all the language codes that are supported by building respecting project
             List<string> languageCodesSupported = languageData.keys.Select(key => languageData[key]).Select(language => language["code"].Value).ToList();
 
-            string userlanguageCode = string.Empty;
+            string userLanguageCode = string.Empty;
 
             // gather all languages that the user's device supports
             List<string> allUserLanguagesSerialized = Babelfish.GetAllSerializations();
 
             // The first device language, in the order GetAllSerializations returns them, that the
             // project supports is chosen.
-            foreach (var userLanguageCode in allUserLanguagesSerialized)
+            foreach (var deviceLanguageCode in allUserLanguagesSerialized)
             {
-                if (languageCodesSupported.Contains(userLanguageCode))
+                if (languageCodesSupported.Contains(deviceLanguageCode))
                 {
                     // matched the users language with a supported one
-                    userlanguageCode = userLanguageCode;
+                    userLanguageCode = deviceLanguageCode;
                     break;
                 }
             }
 
             // no supported user language found on device fall back to default language (english)
-            if (string.IsNullOrEmpty(userlanguageCode) || !languageCodesSupported.Contains(userlanguageCode))
+            if (string.IsNullOrEmpty(userLanguageCode) || !languageCodesSupported.Contains(userLanguageCode))
             {
                 // en_US must be listed among the languages, otherwise no id is assigned.
-                userlanguageCode = FALL_BACK_LANGUAGE_CODE;
+                userLanguageCode = FALL_BACK_LANGUAGE_CODE;
             }
 
             // find the user language's corresponding id
@@ -76,16 +76,16 @@ namespace Assets.Scripts.Core.Localisation
                                         })
                                         .Where(
                                             // only care about the user's supported language
-                                            a => a.languageCode == userlanguageCode)
+                                            a => a.languageCode == userLanguageCode)
                                         .Select(a => a.language))
             {
                 // If several languages share a code, the id of the last one wins.
-                languageIdString = (string)language["id"];
+                languageIdString = language["id"];
             }
 
             //Load all sprites related to language and set fall back as means to fail safe another language being displayed on screen and not the users set language
-            var localisedSprites = Resources.LoadAll<Sprite>(LOCALISATION_FOLDER + pathSeperator + "Sprites" + pathSeperator + languageIdString);
-            var fallbackLocalisedSprites = Resources.LoadAll<Sprite>(LOCALISATION_FOLDER + pathSeperator + "Sprites" + pathSeperator + FALL_BACK_SPRITE_SUFFIX);
+            var localisedSprites = Resources.LoadAll<Sprite>(LOCALISATION_FOLDER + pathSeparator + "Sprites" + pathSeparator + languageIdString);
+            var fallbackLocalisedSprites = Resources.LoadAll<Sprite>(LOCALISATION_FOLDER + pathSeparator + "Sprites" + pathSeparator + FALL_BACK_SPRITE_SUFFIX);
             localisationSpriteByName = new Dictionary<string, Sprite>();
             foreach (Sprite localisedSprite in localisedSprites)
             {
@@ -135,9 +135,7 @@ namespace Assets.Scripts.Core.Localisation
         {
             // Layout: localised_text[textName][languageId]. For example,
             // localised_text["play"]["de"].
-            string localisedText = localisedTextData[textName][languageIdString].Value;
-
-            return localisedText;
+            return localisedTextData[textName][languageIdString].Value;
         }
     }
 }

@@ -14,10 +14,6 @@ namespace Assets.Scripts.Core.Localisation
         [SerializeField]
         private string localisableTextName;
 
-        public TextLocaliser()
-        {
-        }
-
         private void Start()
         {
             // Empty text keeps the string set in the scene, which then serves as the fallback.

@@ -14,10 +14,6 @@ namespace Assets.Scripts.Core.Scene
         /// </summary>
         private readonly EventDispatcher eventDispatcher = GenericSingleton<EventDispatcher>.Instance;
 
-        public LoadScene()
-        {
-        }
-
         public void LoadNamedScene(string name)
         {
             SceneManager.LoadScene(name);

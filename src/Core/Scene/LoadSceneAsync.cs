@@ -24,10 +24,6 @@ namespace Assets.Scripts.Core.Scene
 
         private bool allowedToLaunchScene;
 
-        public LoadSceneAsync()
-        {
-        }
-
         public void Start()
         {
             // Make sure we say we cannot load the scene initially and the loadOperationObject is null, these persist between scene changes otherwise.

@@ -6,10 +6,6 @@ namespace Assets.Scripts.Core.Scene
 
     public class PlayReverseTransition : MonoBehaviour
     {
-        public PlayReverseTransition()
-        {
-        }
-
         private void Awake()
         {
             // Each child's default clip plays backwards: speed -1 with time at length runs from
