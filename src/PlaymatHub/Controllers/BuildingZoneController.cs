@@ -202,7 +202,7 @@ namespace Assets.Scripts.PlaymatHub.Controllers
         private void SetUpNextBuildingStage()
         {
             string actor1Name = string.Empty;
-            string soundEffectsCategories;
+            string soundEffectCategory;
 
             // Retrieve the car name from the last completed building stage
             if (currentBuildingZone != null)
@@ -234,13 +234,13 @@ namespace Assets.Scripts.PlaymatHub.Controllers
 
                 DeactivateAll();
                 Complete();
-                soundEffectsCategories = "building_complete";
+                soundEffectCategory = "building_complete";
             }
             else
             {
                 // If there is another stage after this one, actor1Name = 'all'.
                 actor1Name = "all";
-                soundEffectsCategories = "building_stage_complete";
+                soundEffectCategory = "building_stage_complete";
             }
 
             // Play Voice Over for the next stage.
@@ -250,7 +250,7 @@ namespace Assets.Scripts.PlaymatHub.Controllers
                 {
                     var voiceOverEvent = new VoiceOverObject
                     {
-                        SoundEffectCategory = soundEffectsCategories,
+                        SoundEffectCategory = soundEffectCategory,
                         Actor1Name = actor1Name,
                         Actor2Name = "bob"
                     };

@@ -75,8 +75,6 @@ namespace Assets.Scripts.PlaymatHub.Controllers
         /// <param name="zone"></param>
         private void ObstacleCompletedHandler(HotSpotZone zone)
         {
-            HotSpotZone completedZone = zone;
-
             // Ignores solve events that arrive after this controller has already completed.
             if (!HasObstacleActivated)
             {
@@ -85,7 +83,7 @@ namespace Assets.Scripts.PlaymatHub.Controllers
             
             // Unsubscribed so that picking the same zone again later does not add a second
             // handler.
-            completedZone.OnZoneSolved -= ObstacleCompletedHandler;
+            zone.OnZoneSolved -= ObstacleCompletedHandler;
             HasObstacleActivated = false;
             waypointObstacle.UnblockWaypoints();
             Complete();

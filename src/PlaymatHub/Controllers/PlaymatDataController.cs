@@ -46,13 +46,13 @@ namespace Assets.Scripts.PlaymatHub.Controllers
         public override void SaveToJSON()
         {
             // Only objects tagged Saveable are written.
-            var jsonObject = GameObject.FindGameObjectsWithTag(JSON_TAG);
+            var saveableObjects = GameObject.FindGameObjectsWithTag(JSON_TAG);
             var data = JSON.Parse("{}");
             var objectList = data[ROOT_NODE_NAME]["objects"].AsArray;
 
-            for (var i = 0; i < jsonObject.Length; i++)
+            for (var i = 0; i < saveableObjects.Length; i++)
             {
-                var node = jsonObject[i].GetComponent<IJSON>();
+                var node = saveableObjects[i].GetComponent<IJSON>();
                 if (node != null)
                 {
                     objectList[i] = node.ToJSON();

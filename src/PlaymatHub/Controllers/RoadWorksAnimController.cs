@@ -136,8 +136,8 @@ namespace Assets.Scripts.PlaymatHub.Controllers
             GenericSingleton<EventDispatcher>.Instance.SendEvent("ObstacleRemoved", null);
             GenericSingleton<EventDispatcher>.Instance.SendEvent("CharacterAction", "Celebrate");
 
-            var param = new VoiceOverObject { SoundEffectCategory = "obstruction_removed", Actor1Name = vehicleName, Actor2Name = "bob" };
-            SoundTriggerEventList.PlayVoiceOver.Dispatch(param);
+            var voiceOverObject = new VoiceOverObject { SoundEffectCategory = "obstruction_removed", Actor1Name = vehicleName, Actor2Name = "bob" };
+            SoundTriggerEventList.PlayVoiceOver.Dispatch(voiceOverObject);
         }
 
 

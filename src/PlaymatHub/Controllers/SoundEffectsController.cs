@@ -135,14 +135,12 @@ namespace Assets.Scripts.PlaymatHub.Controllers
 
         private List<string> GetPropertiesAsList(Type type)
         {
-            List<string> retList = type.GetFields(BindingFlags.Static | BindingFlags.Public).Select(p=>p.GetValue(null).ToString()).ToList();
-            return retList;
+            return type.GetFields(BindingFlags.Static | BindingFlags.Public).Select(p=>p.GetValue(null).ToString()).ToList();
         }
 
         private void ProcessSFXObject(SFXObject obj)
         {
-            var clip = obj.Clip;
-            PlayAudio(clip, "SFX");
+            PlayAudio(obj.Clip, "SFX");
         }
 
 	    private void ProcessVoiceOverObject(VoiceOverObject voiceOverObject)
@@ -193,9 +191,8 @@ namespace Assets.Scripts.PlaymatHub.Controllers
                     Dictionary<string, List<string>> actor1 = category[voiceOverObject.Actor1Name];
                     if (actor1.ContainsKey(voiceOverObject.Actor2Name))
                     {
-                        List<string> actor2 = actor1[voiceOverObject.Actor2Name];
-                        string file = actor2.Random();
-                        return file;
+                        List<string> fileNames = actor1[voiceOverObject.Actor2Name];
+                        return fileNames.Random();
                     }
                 }
             }
@@ -208,8 +205,8 @@ namespace Assets.Scripts.PlaymatHub.Controllers
         /// </summary>
         private void PlayAudio(AudioClip clip, string channelName, bool isFromQueue = false,  SoundPriorities priority = SoundPriorities.Low) {
             if (priority == SoundPriorities.High) {
-                List<AudioClip> clipToRemove = null;
-                if(soundsQueue.TryGetValue(channelName, out clipToRemove))
+                List<AudioClip> queue = null;
+                if(soundsQueue.TryGetValue(channelName, out queue))
                 {
                     soundsQueue[channelName].Clear();
                 }

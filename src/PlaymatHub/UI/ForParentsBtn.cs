@@ -29,7 +29,7 @@ namespace Assets.Scripts.PlaymatHub.UI
 			// callback enables it again. The gate destroys itself.
 			forParentsButton.interactable = false;
 
-			activeParentGate = Instantiate(parentGatePrefab) as ParentGate;
+			activeParentGate = Instantiate(parentGatePrefab);
 			activeParentGate.Show( ParentGateSuccess, ParentGateFail );
 			playButton.Stop();
 		}

@@ -99,7 +99,7 @@ namespace Assets.Scripts.PlaymatHub.UI
 			Hide();
 		}
 
-		public void InputNumber( int num )
+		public void InputNumber( int digit )
 		{
 			if (!isInputActive)
 			{
@@ -108,7 +108,7 @@ namespace Assets.Scripts.PlaymatHub.UI
 
 			// Digits are appended in base 10, so 1, 9, 8, 0 gives 1980.
 			inputYear *= NUMBER_STORAGE_MULTIPLIER;
-			inputYear += num;
+			inputYear += digit;
 			// With maxAge 120 and minAge 18, a year from 120 to 18 years before now is accepted.
 			var minYear = currentYear - maxAge;
 			var maxYear = currentYear - minAge;
