@@ -63,9 +63,9 @@ namespace Assets.Scripts.PlaymatHub.Objects
             currentStageGameObject = initialBuildingStage;
             animationStage = 0;
 
-            foreach (GameObject stage in buildingStages)
+            foreach (GameObject buildingStage in buildingStages)
             {
-                stage.SetActive(false);   
+                buildingStage.SetActive(false);   
             }
 
             initialBuildingStage.SetActive(true);
@@ -199,12 +199,12 @@ namespace Assets.Scripts.PlaymatHub.Objects
                 if (animationStage == 2)
                 {
                     var c = tarpCloudMaterial.color;
-                    float updatedTime = (1f - (animTime - tarpAnimInTime) / tarpAnimPauseTime);
-                    if(updatedTime < minTarpCloudAlpha)
+                    float cloudAlpha = (1f - (animTime - tarpAnimInTime) / tarpAnimPauseTime);
+                    if(cloudAlpha < minTarpCloudAlpha)
                     {
                         tarpCloud.SetActive(false);
                     }
-                    var newColour = new Color(c.r, c.g, c.b, updatedTime);
+                    var newColour = new Color(c.r, c.g, c.b, cloudAlpha);
                     tarpCloudMaterial.color = newColour;
                 }
             }

@@ -14,7 +14,7 @@ namespace Assets.Scripts.PlaymatHub.Objects
 
         private void Awake()
         {
-            MeshRenderer meshrenderer = GetComponent<MeshRenderer>();
+            MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
             // One index picks both the material and the horn sprite. hornSprites needs at least as
             // many entries as materials, listed in matching order.
             var index = Random.Range(0, materials.Count);
@@ -23,9 +23,9 @@ namespace Assets.Scripts.PlaymatHub.Objects
 
             // The materials getter returns an array copy, so the edited array must be assigned
             // back.
-            Material[] materialsArray = meshrenderer.materials;
+            Material[] materialsArray = meshRenderer.materials;
             materialsArray[targetMaterialIndex] = mat;
-            meshrenderer.materials = materialsArray;
+            meshRenderer.materials = materialsArray;
 
             car.hornSprite = sprite;
         }

@@ -101,12 +101,12 @@ namespace Assets.Scripts.PlaymatHub.Objects
             float currentVolume = engineAudioSource.volume;
             if (currentVolume != targetVolume)
             {
-                var dif = targetVolume - currentVolume;
+                var difference = targetVolume - currentVolume;
                 // Each frame closes deltaTime*volumeChangeSpeed of the remaining gap. At speed 2
                 // and 60 fps that is 1/30 of the gap per frame. The volume snaps to the target
                 // once the gap falls below the target times that factor.
-                bool isCloseEnoughToFinal = Mathf.Abs(dif) < Mathf.Abs(targetVolume * Time.deltaTime * volumeChangeSpeed);
-                var volume = isCloseEnoughToFinal ? targetVolume : currentVolume + (dif * (Time.deltaTime * volumeChangeSpeed));
+                bool isCloseEnoughToFinal = Mathf.Abs(difference) < Mathf.Abs(targetVolume * Time.deltaTime * volumeChangeSpeed);
+                var volume = isCloseEnoughToFinal ? targetVolume : currentVolume + (difference * (Time.deltaTime * volumeChangeSpeed));
                 engineAudioSource.volume = volume;
             }
         }

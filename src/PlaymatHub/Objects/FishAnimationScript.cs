@@ -183,11 +183,11 @@ namespace Assets.Scripts.PlaymatHub.Objects
 				}
 
 				localPos.y += jumpSpeedY * (1 + Time.deltaTime);
-				var eul = Vector3.zero;
+				var jumpRotation = Vector3.zero;
 				// Pitch follows vertical speed: -90 at launch, 0 at the top, and +90 when falling
 				// as fast as it launched.
-				eul.x = FISH_JUMP_ROTATION * (jumpSpeedY / jumpPower);
-				fishTransform.localEulerAngles = eul;
+				jumpRotation.x = FISH_JUMP_ROTATION * (jumpSpeedY / jumpPower);
+				fishTransform.localEulerAngles = jumpRotation;
 			}
 			fishTransform.localPosition = localPos;
 
@@ -213,7 +213,7 @@ namespace Assets.Scripts.PlaymatHub.Objects
 			// Mirrors the height below the water and one unit further down, so a fish at y 2 gives
 			// a reflection at y -3.
 			reflectionPos.y *= -1;
-			reflectionPos.y -= 1;
+			reflectionPos.y -= REFLECTION_DEPTH;
 			fishReflection.position = reflectionPos;
 		}
 
@@ -257,12 +257,12 @@ namespace Assets.Scripts.PlaymatHub.Objects
 				if (isGoingToJump)
 					StartJump();
 				isRedirecting = false;
-				var oldOffset = Vector3.Distance(fishMoveContainer.position, this.transform.position);
-				var offset = oldOffset - swimRadius;		
+				var distanceFromCenter = Vector3.Distance(fishMoveContainer.position, this.transform.position);
+				var overshoot = distanceFromCenter - swimRadius;		
 				// Past the radius: step back by the overshoot and pick a new heading.
-				if (offset > SWIM_RADIUS_THRESHOLD)
+				if (overshoot > SWIM_RADIUS_THRESHOLD)
 				{
-					fishMoveContainer.position += fishMoveContainer.forward * -(oldOffset - swimRadius);
+					fishMoveContainer.position += fishMoveContainer.forward * -(distanceFromCenter - swimRadius);
 					GoInNewDirection();
 				}
 				else if (Random.value > 1 - directionChangeProbability && !isJumping)

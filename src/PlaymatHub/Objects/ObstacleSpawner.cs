@@ -38,7 +38,7 @@ namespace Assets.Scripts.PlaymatHub.Objects
 			for (var i = 0; i < controllers.Count; i++)
 			{
 				controllers[i].ObstacleId = i;
-				controllers[i].OnHotSpotComplete += HandleZoneCompete;
+				controllers[i].OnHotSpotComplete += HandleZoneComplete;
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace Assets.Scripts.PlaymatHub.Objects
 	            }
 
 	            // Reschedules whether or not one was placed; the loop stops at the maximum and
-	            // HandleZoneCompete restarts it.
+	            // HandleZoneComplete restarts it.
 	            SpawnRandomObstacle();
             });
 		}
@@ -80,7 +80,7 @@ namespace Assets.Scripts.PlaymatHub.Objects
 		/// <summary>
 		/// Spawn a new random obstacle once one has been cleared.
 		/// </summary>
-		private void HandleZoneCompete()
+		private void HandleZoneComplete()
 		{
 			// Frees a slot when a zone is cleared; restarts the loop only if it had stopped at the maximum,
 			// so one loop runs.
