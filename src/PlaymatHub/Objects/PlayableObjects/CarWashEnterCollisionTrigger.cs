@@ -12,11 +12,10 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
 			// before the base handling.
 			if (!CheckTrigger(parameters)) { return; }
 					
-			var trigger = parameters as GameObject;
-			var car = trigger.GetComponent<PlaymatCar>();
-			var carName = car.carName;
+			var carObject = parameters as GameObject;
+			var car = carObject.GetComponent<PlaymatCar>();
 
-			EventDispatcher.Instance.SendEvent("CarWashed", carName);
+			EventDispatcher.Instance.SendEvent("CarWashed", car.carName);
 			base.OnTrigger(parameters);
 		}
 	}

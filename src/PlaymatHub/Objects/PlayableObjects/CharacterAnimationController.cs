@@ -97,7 +97,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
         {
             // Speed as a fraction of the maximum, clamped to 0..1. For example, 1.5 of 3 gives
             // 0.5, and anything above the maximum gives 1.
-            float walkSpeed = Mathf.Clamp01(0.0f + (currentSpeed / maxSpeed));
+            float walkSpeed = Mathf.Clamp01(currentSpeed / maxSpeed);
             if (this.animator != null)
             {
                 this.animator.SetFloat("Speed", walkSpeed);

@@ -359,7 +359,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.PlayableObjects
         /// </summary>
         private void LateUpdate()
         {
-            if (this.outOfBoundsDragging && this.outOfBoundsDragging && Vector3.Distance(this.NavMeshAgent.destination, this.transform.position) < PlaymatCar.OUT_OF_BOUNDS_DRAGGING_TARGET_RANGE)
+            if (this.outOfBoundsDragging && Vector3.Distance(this.NavMeshAgent.destination, this.transform.position) < PlaymatCar.OUT_OF_BOUNDS_DRAGGING_TARGET_RANGE)
             {
                 this.EndOutOfBoundsDragging();
             }

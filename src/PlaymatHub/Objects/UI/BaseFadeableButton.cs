@@ -49,7 +49,7 @@ namespace Assets.Scripts.PlaymatHub.Objects.UI {
         protected virtual void Start() {
             // Marking the button Hidden makes a later Hide a no-op, and Show then fades up from 0.
             if (isHiddenOnStart) {
-                btnCanvasGroup.alpha = 0;
+                btnCanvasGroup.alpha = fadeOutAlphaTarget;
                 currentFadeState = FadeState.Hidden;
                 gameObject.SetActive(false);
             }
